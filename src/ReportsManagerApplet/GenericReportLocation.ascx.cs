@@ -6,16 +6,11 @@ namespace ReportsManagerApplet
     using System.Web.UI.WebControls.WebParts;
     using System.Web.UI.HtmlControls;
     using System.Xml.Serialization;
-    using Welririx.Common;
-    using Welririx.Common.Exceptions;
-    using Welririx.Common.Utilities;
-    using Welririx.Services;
     using Welririx.UI.Web;
     using Welririx.UI.Web.Controls;
     using ServerApplication = Welririx.UI.Web.ServerApplication;
     using Welririx.Core.ConfigurationNew.Derived.Reports;
     using Welririx.Core.ConfigurationNew.Derived;
-    using Welririx.Common.FilterCondition;
 
     /// <summary>
     /// Panel that hosts the report-location user control through ucReportLocation. It has no load

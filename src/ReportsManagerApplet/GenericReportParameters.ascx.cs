@@ -2,30 +2,17 @@ namespace ReportsManagerApplet
 {
     using System;
 
-    using Welririx.Services;
-    using Welririx.Common;
-    using Welririx.Common.Exceptions;
     using Welririx.UI.Web;
     using ServerApplication = Welririx.UI.Web.ServerApplication;
 
-    using Welririx.Core.Business;
 
     using Welririx.Core.ConfigurationNew;
     using Welririx.Core.ConfigurationNew.Derived;
     using Welririx.Core.ConfigurationNew.Derived.Reports;
-    using Welririx.User.Services;
 
-    using Welririx.DataMining;
-    using Welririx.DataMining.Actions;
-    using Welririx.DataMining.Actions.CLApplet;
-    using Welririx.DataMining.Actions.REApplet;
 
-    using Welririx.Common.Utilities.XmlHandling;
 
     using Welririx.Core;
-    using Welririx.Core.Entity;
-    using Welririx.Core.Entity.CLApplet;
-    using Welririx.Core.Entity.REApplet;
 
     using Welririx.UI.Web.Controls;
     using System.Web.UI.HtmlControls;

@@ -1,7 +1,4 @@
 using System;
-using Welririx.Web.UtilityFunctions;
-using Welririx.Data.DataException;
-using Welririx.Localisation.PresentationManager;
 
 namespace ReportsManagerApplet
 {

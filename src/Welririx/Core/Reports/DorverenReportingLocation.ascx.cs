@@ -7,17 +7,9 @@ namespace Welririx.Core.Reports
     using System.Web.UI.HtmlControls;
     using System.Xml.Serialization;
 
-    using Store = Welririx.Persistence;
-    using Welririx.Common;
-    using Welririx.Common.Exceptions;
-    using Welririx.Common.Utilities;
-    using Welririx.BusinessRules;
-    using Welririx.BusinessRules.CR;
-    using Welririx.BusinessRules.SetupData;
 
 
     using Welririx.Core.ConfigurationNew.Derived.Reports;
-    using Welririx.Schema.Misc;
     using Welririx.UI.Web;
     using Welririx.UI.Web.Controls;
     using ServerApplication = Welririx.UI.Web.ServerApplication;

@@ -7,7 +7,6 @@ using Welririx.Core.ConfigurationNew.Derived.Reports;
 using Welririx.Core.ConfigurationNew;
 using Welririx.Core.ConfigurationNew.Derived;
 using System.Data;
-using Welririx.Core.Business;
 
 namespace Welririx.Core.Reports
 {

@@ -1,11 +1,7 @@
 namespace Welririx.Core.Reports {
 		using System;
-		using Welririx.UI.Web.Applets;
 		using Welririx.UI.Web.Controls;
-		using Welririx.Core.Authentication;
 		using Welririx.Core.Configuration;
-		using Welririx.Core.Reports.Description;
-		using Welririx.Core.Reports.RenderLocations;
 		using Welririx.Core.Reports.ReportHierarchy;
 		using Welririx.Core.ConfigurationNew.Derived.Reports;
 
@@ -61,7 +57,6 @@ namespace Welririx.Core.Reports {
 namespace ReportsManagerApplet {
 		
 		using System;
-		using Welririx.UI.Web.Applets;
 		using Welririx.UI.Web.Controls;
 
 		/// <summary>
@@ -79,7 +74,6 @@ namespace ReportsManagerApplet {
 namespace ReportsManagerApplet {
 		
 		using System;
-		using Welririx.UI.Web.Applets;
 		using Welririx.UI.Web.Controls;
 		
 		
@@ -100,12 +94,8 @@ namespace ReportsManagerApplet {
 namespace Welririx.Core.Reports {
 		
 		using System;
-		using Welririx.UI.Web.Applets;
 		using Welririx.UI.Web.Controls;
-		using Welririx.Core.Authentication;
 		using Welririx.Core.Configuration;
-		using Welririx.Core.Reports.Description;
-		using Welririx.Core.Reports.RenderLocations;
 		using Welririx.Core.Reports.ReportHierarchy;
 		using Welririx.Core.ConfigurationNew.Derived.Reports;
 

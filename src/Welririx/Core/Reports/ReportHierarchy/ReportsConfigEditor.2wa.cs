@@ -3,7 +3,6 @@ namespace Welririx.Core.Reports.ReportHierarchy {
 		using System.Collections.Generic;
 		using System.Linq;
 		using System.Text;
-		using Welririx.UI.Web.Applets;
 		using Welririx.UI.Web.Controls;
 		
 		
@@ -133,11 +132,9 @@ namespace Welririx.Core.Reports.ReportHierarchy {
 		using System.Collections.Generic;
 		using System.Linq;
 		using System.Text;
-		using Welririx.UI.Web.Applets;
 		using Welririx.UI.Web.Controls;
 		using Welririx.Core.AccessControl;
 		using Welririx.Core.ConfigurationNew.Derived.Reports;
-		using Welririx.Core.AppConfigHelper;
 		using Welririx.Core.ConfigurationNew;
 		
 		
@@ -373,7 +370,6 @@ namespace Welririx.Core.Reports.ReportHierarchy {
 		using System.Collections.Generic;
 		using System.Linq;
 		using System.Text;
-		using Welririx.UI.Web.Applets;
 		using Welririx.UI.Web.Controls;
 		using Welririx.Core.AccessControl;
 		using Welririx.Core.ConfigurationNew.Derived.Reports;
