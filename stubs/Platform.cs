@@ -30,7 +30,8 @@ namespace Welririx.Core
         public Result(long code, string message) : this(code, ResultSeverity.Error, message) { }
         public Result(object source, long code, ResultSeverity severity, string message) : this(code, severity, message) { }
 
-        public bool IsSuccess { get { return Severity == ResultSeverity.Success; } }
+        /// <summary>Success, or success with no data found.</summary>
+        public bool IsSuccess { get { return Severity <= ResultSeverity.NoDataFound; } }
         public bool IsNoDataFound { get { return Severity == ResultSeverity.NoDataFound; } }
         public bool HasFailed { get { return Severity >= ResultSeverity.Validation; } }
 

@@ -7,6 +7,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Hosting;
 using System.Web.UI;
@@ -33,8 +34,11 @@ namespace Welririx.UI.Web
             HttpContext.Current = new HttpContext(new SimpleWorkerRequest("", "", new StringWriter()));
             try
             {
-                string[] aWords = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                if (aWords.Length > 0) Report(Dispatch(aWords[0], aWords.Skip(1).ToArray(), line.Trim()));
+                // words are separated by blanks; a word in double quotes may hold blanks
+                var aWords = Regex.Matches(line, "\"([^\"]*)\"|(\\S+)").Cast<Match>().ToList();
+                string[] aArgs = aWords.Skip(1).Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Value).ToArray();
+                string sRest = aWords.Count > 1 ? line.Substring(aWords[1].Index + aWords[1].Length).Trim() : "";
+                if (aWords.Count > 0) Report(Dispatch(aWords[0].Value, aArgs, sRest));
             }
             catch (Exception ex)
             {
@@ -57,7 +61,7 @@ namespace Welririx.UI.Web
             }
         }
 
-        private static Result Dispatch(string command, string[] args, string line)
+        private static Result Dispatch(string command, string[] args, string rest)
         {
             switch (command)
             {
@@ -65,8 +69,7 @@ namespace Welririx.UI.Web
                     return AppletHost.Open((VisualApplet)Activator.CreateInstance(typeof(Runner).Assembly.GetType(args[0], true)));
                 case "set":
                     // the rest of the line after the id is the value
-                    string sValue = line.Substring(line.IndexOf(args[0], 4) + args[0].Length).Trim();
-                    Control(args[0]).Value = sValue;
+                    Control(args[0]).Value = rest;
                     return Result.Success;
                 case "tree":
                     Active.SetControlValue("tree", new TreeSelectionState

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" Inherits="ReportsManagerApplet.GenericReportLocation" %>
+<w:UserControlContainer ID="ucReportLocation" runat="server" />

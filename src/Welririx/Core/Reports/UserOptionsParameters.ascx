@@ -1,0 +1,2 @@
+<%@ Control Language="C#" Inherits="System.Web.UI.UserControl" %>
+<w:Grid ID="gdOptions" runat="server" Columns="gcFormerOptionName,gcOptionName,gcUserPrompt" KeyColumn="gcFormerOptionName" Title="User options" Rule="SaveGridData" />
