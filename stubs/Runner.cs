@@ -111,6 +111,7 @@ namespace Welririx.UI.Web
         private static string Describe(Control control)
         {
             string sText = control.Visible ? "" : "hidden ";
+            if (control is System.Web.UI.WebControls.WebControl && !((System.Web.UI.WebControls.WebControl)control).Enabled) sText += "Enabled=false ";
             var oValue = control as IValueControl;
             if (oValue != null && !(oValue.Value is GridState)) sText += "= " + oValue.Value;
             var oDropDown = control as DropDownBox;
