@@ -1092,14 +1092,13 @@ namespace Welririx.Core.Reports
                     SwapBlank();
                 }
 
-                var state = GetControlValue<TreeSelectionState>("tree");
-                var report = ReportHierarchyService.GetConfig<ReportConfigElement>(state.ActionNodeId);
+                var report = ReportHierarchyService.GetConfig<ReportConfigElement>(clickedNodeId);
                 var page = ReportHierarchyService.Find(clickedNodeId).Parent;
                 // Files and the formula are handled while the report configuration is still
                 // present, because both are read from it.
                 result += SetFilesToBeDeleted(report);
                 result += DeleteFormula(report);
-                ReportHierarchyService.RemoveReport(state.ActionNodeId);
+                ReportHierarchyService.RemoveReport(clickedNodeId);
 
                 Page.AddCommand(new CmdTreeDeleteNode("tree", clickedNodeId));
                 
