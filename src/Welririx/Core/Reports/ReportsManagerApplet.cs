@@ -1857,8 +1857,6 @@ namespace Welririx.Core.Reports
 
             string addFolderMenu = LoadLocalString("AddReportMenuText");
             reportsNode.ContextMenu.Add(new MenuCommand(addFolderMenu, "OnAddReport"));
-            string deletePageMenu = LoadLocalString("DeletePageMenuText");
-            reportsNode.ContextMenu.Add(new MenuCommand(deletePageMenu, "OnDeletePage"));
 
             Page.AddCommand(new CmdAddTreeNode("tree", parentNodeId, reportsNode));
         }
@@ -1878,8 +1876,6 @@ namespace Welririx.Core.Reports
 
             string addFolderMenu = LoadLocalString("AddReportMenuText");
             reportsNode.ContextMenu.Add(new MenuCommand(addFolderMenu, "OnAddReport"));
-            string deletePageMenu = LoadLocalString("DeletePageMenuText");
-            reportsNode.ContextMenu.Add(new MenuCommand(deletePageMenu, "OnDeletePage"));
 
             Page.AddCommand(new CmdAddTreeNode("tree", parentNodeId, reportsNode));
         }
