@@ -1092,14 +1092,13 @@ namespace Welririx.Core.Reports
                     SwapBlank();
                 }
 
-                var state = GetControlValue<TreeSelectionState>("tree");
-                var report = ReportHierarchyService.GetConfig<ReportConfigElement>(state.ActionNodeId);
+                var report = ReportHierarchyService.GetConfig<ReportConfigElement>(clickedNodeId);
                 var page = ReportHierarchyService.Find(clickedNodeId).Parent;
                 // Files and the formula are handled while the report configuration is still
                 // present, because both are read from it.
                 result += SetFilesToBeDeleted(report);
                 result += DeleteFormula(report);
-                ReportHierarchyService.RemoveReport(state.ActionNodeId);
+                ReportHierarchyService.RemoveReport(clickedNodeId);
 
                 Page.AddCommand(new CmdTreeDeleteNode("tree", clickedNodeId));
                 
@@ -1858,8 +1857,6 @@ namespace Welririx.Core.Reports
 
             string addFolderMenu = LoadLocalString("AddReportMenuText");
             reportsNode.ContextMenu.Add(new MenuCommand(addFolderMenu, "OnAddReport"));
-            string deletePageMenu = LoadLocalString("DeletePageMenuText");
-            reportsNode.ContextMenu.Add(new MenuCommand(deletePageMenu, "OnDeletePage"));
 
             Page.AddCommand(new CmdAddTreeNode("tree", parentNodeId, reportsNode));
         }
@@ -1879,8 +1876,6 @@ namespace Welririx.Core.Reports
 
             string addFolderMenu = LoadLocalString("AddReportMenuText");
             reportsNode.ContextMenu.Add(new MenuCommand(addFolderMenu, "OnAddReport"));
-            string deletePageMenu = LoadLocalString("DeletePageMenuText");
-            reportsNode.ContextMenu.Add(new MenuCommand(deletePageMenu, "OnDeletePage"));
 
             Page.AddCommand(new CmdAddTreeNode("tree", parentNodeId, reportsNode));
         }
