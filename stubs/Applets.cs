@@ -341,7 +341,7 @@ namespace Welririx.UI.Web
                 case "Welririx.Core.Attachments.ExistingCatalogsPopupApplet":
                     // links the chosen attachment to the bound employee's attachment collection
                     var oAttachment = new Attachment { AttachmentKey = values.Length > 0 ? Convert.ToInt32(values[0]) : -1 };
-                    if (oAttachment.Load().IsSuccess)
+                    if (oAttachment.Load().Severity == ResultSeverity.Success)
                         ((AttachmentLinkCollection)((object[])m_Args[0])[1]).Add(new EmployeeAttachment { Attachment = oAttachment });
                     return CloseModalView();
                 case "Welririx.Content.Editor.BindEditorApplet":
