@@ -285,7 +285,7 @@ namespace Welririx.Core.Correspondence
         public Result GetCorrespondenceSetupByTypeId(int typeId)
         {
             CorrespondenceProcessSetup oSetup;
-            if (!s_Setups.TryGetValue(typeId, out oSetup)) return Result.NoDataFound;
+            if (!s_Setups.TryGetValue(typeId, out oSetup)) return new Result(-1, ResultSeverity.Error, "No correspondence process setup of type " + typeId + ".");
             CorrespondenceProcessSetupKey = oSetup.CorrespondenceProcessSetupKey;
             Name = oSetup.Name;
             return Result.Success;
