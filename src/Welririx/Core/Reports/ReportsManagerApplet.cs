@@ -3705,7 +3705,7 @@ namespace Welririx.Core.Reports
                 if (retval.IsSuccess)
                 {
                     //Update the preview also.
-                    retval += SetControlAttribute(GetDecoratedName("ebCorrespondanceSetup"), "TextValue", oCorrespondenceProcessSetup.Name);
+                    retval += SetControlAttribute(GetDecoratedName(KEYRPTSTG_EB_CORRPROCSETP), "TextValue", oCorrespondenceProcessSetup.Name);
                 }
                 else
                 {
