@@ -81,8 +81,8 @@ namespace Welririx.Core.Reports
         private const string directoryFileSearchAppletMoniker = "Welririx.Core.DataInput.DirectoryFileSearchApplet";
         private const string SSRSReportBuilderRelativeUrl = "/ReportBuilder/ReportBuilder_3_0_0_0.application";
 
-        private const string m_VIEWER_APPLET_DIRECTORY = "/Core/ReportViewerApplet/";
-        private const string m_VALID_APPLICATION_DIRECTORY_ROOT = "~\\"; //The application directory always starts with ~\
+        private const string m_VIEWER_APPLET_DIRECTORY = "Core/ReportViewerApplet/";
+        private const string m_VALID_APPLICATION_DIRECTORY_ROOT = "~/"; //The application directory always starts with ~/
         
         private const string m_sREPORT_TO_DELETE_PREFIX = "H8RPTDEL_";
 
@@ -1127,7 +1127,7 @@ namespace Welririx.Core.Reports
                     // dot and "*". For "Sales.rpt" it matches "Sales.rpt", "Sales.xml" and any
                     // other "Sales.*" sibling in the viewer directory, so every file that shares
                     // the base name is renamed together.
-                    string filePrefixPath = Path.Combine(PathToReportViewerApplet.FullName, Path.GetFileNameWithoutExtension(filePath)) + ".";
+                    string filePrefixPath = Path.GetFileNameWithoutExtension(filePath) + ".";
                     FileInfo[] allMatchingReportFile = PathToReportViewerApplet.GetFiles(filePrefixPath + "*");
                     foreach (FileInfo oFile in allMatchingReportFile)
                     {
@@ -2260,12 +2260,11 @@ namespace Welririx.Core.Reports
             {
                 ddCrystalOutput = (DropDownBox)oCtrl;
                 ddCrystalOutput.SetItemsFromEnum(typeof(ReportOutput));
-                // A blank output is defaulted to the text of ReportEmailDeliveryMethod.Attachment
-                // and saved back into the report. It is then selected in a list filled from
-                // ReportOutput.
+                // A blank output is defaulted to Pdf and saved back into the report. It is then
+                // selected in a list filled from ReportOutput.
                 if (IsStringEmpty(oReport.ReportOutput))
                 {
-                    oReport.ReportOutput = ReportEmailDeliveryMethod.Attachment.ToString();
+                    oReport.ReportOutput = ReportOutput.Pdf.ToString();
                 }
                 // Crystal embedded reports cannot use the Dataset output, so that entry is removed
                 // from the list. The loop finds its index first so the list is not changed while
@@ -3084,7 +3083,7 @@ namespace Welririx.Core.Reports
         {
             string customPath = m_VIEWER_APPLET_DIRECTORY;
 
-            // The viewer directory is not rooted, so it is made application-relative with the "~\"
+            // The viewer directory is not rooted, so it is made application-relative with the "~/"
             // prefix and mapped to a physical path.
             bool isRooted = Path.IsPathRooted(customPath);
             if (!isRooted)
@@ -3302,10 +3301,10 @@ namespace Welririx.Core.Reports
             }
             else if (CurrentSwapPage == m_sManagePageReportsUrl)
             {
-                var item = ReportHierarchyService.Find(state.ActionNodeId);
+                var item = ReportHierarchyService.Find(CurrentNodeId);
                 if (item != null && item.ItemType == ItemTypes.Page)
                 {
-                    PageConfigElement pageConfig = ReportHierarchyService.GetConfig<PageConfigElement>(state.ActionNodeId);
+                    PageConfigElement pageConfig = ReportHierarchyService.GetConfig<PageConfigElement>(CurrentNodeId);
                     if (pageConfig != null)
                     {
                         GridState gridState = GetControlValueContaining<GridState>("gdManageReports");
