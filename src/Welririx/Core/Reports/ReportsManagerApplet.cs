@@ -2774,6 +2774,7 @@ namespace Welririx.Core.Reports
                     // Only the currently stored file name is offered. Other files are added
                     // through the file system browser.
                     ddFileName.AddItem(new DropDownItem(oReport.Filename, oReport.Filename, null));
+                    ddFileName.SelectedValue = oReport.Filename;
                     break;
 
 
