@@ -3,6 +3,10 @@ using System.IO;
 using System.Linq;
 using System.Web.Hosting;
 using Welririx.UI.Web;
+using Xunit;
+
+// The hosted sites share ASP.NET's compilation of the views, so they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Welririx.Reports.Tests
 {

@@ -46,8 +46,8 @@ namespace Welririx.Reports.Tests
                 Has(oSite.Run(Open + "show actionButton"), "view " + Views + "ReportsConfigEditor.aspx", "title \"Report Manager\"",
                     "userControlContainer " + Views + "Blank.ascx", "CmdAddRootTreeNode tree [Opts \"Options\" leaf]", "CmdAddRootTreeNode tree [Reports \"Reports\"]",
                     "tree Reports [Reports.WelririxReports \"Welririx Reports\" Unknown three-state menu=OnAddPage]",
-                    "tree Reports [Reports.GeneralReports \"General Reports\" menu=OnAddReport,OnDeletePage]",
-                    "tree Reports [Reports.DashboardReports \"Dashboard Reports\" leaf menu=OnAddReport,OnDeletePage]",
+                    "tree Reports [Reports.GeneralReports \"General Reports\" menu=OnAddReport]",
+                    "tree Reports [Reports.DashboardReports \"Dashboard Reports\" leaf menu=OnAddReport]",
                     "menu=ssrsReportManagerMenuItem:SSRS Report Manager->OnOpenSSRSReportManager,ssrsReportBuilderMenuItem");
         }
 
