@@ -141,8 +141,8 @@ namespace Welririx.Core.Reports
 		/// <summary>
 		/// Walks the reader down the family path one level per name, then lists that family's
 		/// children. Children are licensed families, as '$'-prefixed nodes, and applets, each with
-		/// its pages. Returns null when some name in the path is not found, and callers read Count
-		/// on the result without a null check.
+		/// its pages. Returns an empty list when some name in the path is not found or the family
+		/// is an empty element.
 		/// </summary>
 		private IList GetChildNodes(string[] oFamilyNames)
 		{
@@ -196,7 +196,7 @@ namespace Welririx.Core.Reports
 			#endregion find node corresponding to last passed in family
 
 			//read the next node
-			if( bSelectedFamilyNodeFound ) 
+			if( bSelectedFamilyNodeFound && !oTextReader.IsEmptyElement ) 
 			{
 				//create an empty list to hold the tree nodes
 				IList oChildNodes = new ArrayList();
@@ -296,7 +296,7 @@ namespace Welririx.Core.Reports
 				return oChildNodes;
 			}
 
-			return null;
+			return new ArrayList();
 		}
 
 		/// <summary>
