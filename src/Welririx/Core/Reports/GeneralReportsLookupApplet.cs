@@ -283,7 +283,7 @@ namespace Welririx.Core.Reports
             {
                 // If a type is chosen, this filter replaces the name filter rather than combining
                 // with it, so the name is then ignored.
-                sRowFilter = "gcReportType like '" + sReportType.Replace("'", "''") + "'";
+                sRowFilter = "gcReportType like '" + sReportType.Replace("'", "''") + "%'";
             }
 
             if (!sRowFilter.Trim().Equals(NullDefault.StringDefault))
