@@ -85,7 +85,11 @@ namespace Welririx.UI.Web
         {
             private readonly VisualApplet m_Applet;
             internal ControlValueList(VisualApplet applet) { m_Applet = applet; }
-            public object this[string id] { get { return m_Applet.GetControlValue(id); } }
+            /// <summary>The values posted with the click: a grid posts its state only with a selected row.</summary>
+            public object this[string id]
+            {
+                get { object o = m_Applet.GetControlValue(id); return o is GridState && ((GridState)o).SelectedKey == null ? null : o; }
+            }
         }
 
         internal AppletContext(VisualApplet applet)
