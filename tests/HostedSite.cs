@@ -22,25 +22,21 @@ namespace Welririx.Reports.Tests
         {
             Directory.CreateDirectory(Folder);
             File.Copy(Path.Combine(Root, "src/App_Data/ReportsConfig.xml"), ConfigFile);
-            lock (s_RunLock) m_Runner = (Runner)ApplicationHost.CreateApplicationHost(typeof(Runner), "/", Path.Combine(Root, "src"));
+            m_Runner = (Runner)ApplicationHost.CreateApplicationHost(typeof(Runner), "/", Path.Combine(Root, "src"));
             m_Runner.Configure(new[] { "ReportsConfigFile=" + ConfigFile, "ReportsConfigSaveFile=" + SavedFile }.Concat(settings).ToArray());
         }
 
         public string ConfigFile { get { return Path.Combine(Folder, "ReportsConfig.xml"); } }
         public string SavedFile { get { return Path.Combine(Folder, "ReportsConfig.saved.xml"); } }
 
-        /// <summary>Runs the commands, one a line, and returns all they printed. One site starts or
-        /// runs at a time: the sites of test classes run in parallel share ASP.NET's compilation
-        /// folder, and one site starting or compiling breaks another's compilation.</summary>
+        /// <summary>Runs the commands, one a line, and returns all they printed.</summary>
         public string Run(string commands)
         {
             string sOutput = "";
-            lock (s_RunLock)
-                foreach (string sLine in commands.Split('\n'))
-                    if (sLine.Trim().Length > 0) sOutput += m_Runner.Execute(sLine) + "\n";
+            foreach (string sLine in commands.Split('\n'))
+                if (sLine.Trim().Length > 0) sOutput += m_Runner.Execute(sLine) + "\n";
             return sOutput;
         }
-        private static readonly object s_RunLock = new object();
 
         private static string FindRoot()
         {
