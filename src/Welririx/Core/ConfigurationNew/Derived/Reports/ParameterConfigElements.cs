@@ -3,11 +3,11 @@ using System.Xml.Linq;
 namespace Welririx.Core.ConfigurationNew.Derived.Reports
 {
     /// <summary>
-    /// A report parameter filled from a component in the component list.
+    /// A named report parameter, kept in the XML element it wraps.
     /// </summary>
-    public class ComponentParameterConfigElement
+    public abstract class ParameterConfigElement
     {
-        internal ComponentParameterConfigElement(XElement element)
+        internal ParameterConfigElement(XElement element)
         {
             Element = element;
         }
@@ -18,6 +18,14 @@ namespace Welririx.Core.ConfigurationNew.Derived.Reports
         {
             get { return ConfigXml.Get(Element, "name"); }
         }
+    }
+
+    /// <summary>
+    /// A report parameter filled from a component in the component list.
+    /// </summary>
+    public class ComponentParameterConfigElement : ParameterConfigElement
+    {
+        internal ComponentParameterConfigElement(XElement element) : base(element) { }
 
         public string ComponentListId
         {
@@ -28,19 +36,9 @@ namespace Welririx.Core.ConfigurationNew.Derived.Reports
     /// <summary>
     /// A report parameter the user is prompted for.
     /// </summary>
-    public class UserPromptParameterConfigElement
+    public class UserPromptParameterConfigElement : ParameterConfigElement
     {
-        internal UserPromptParameterConfigElement(XElement element)
-        {
-            Element = element;
-        }
-
-        internal XElement Element { get; private set; }
-
-        public string Name
-        {
-            get { return ConfigXml.Get(Element, "name"); }
-        }
+        internal UserPromptParameterConfigElement(XElement element) : base(element) { }
 
         public string UserPrompt
         {
@@ -51,19 +49,9 @@ namespace Welririx.Core.ConfigurationNew.Derived.Reports
     /// <summary>
     /// A report parameter with a fixed value.
     /// </summary>
-    public class StaticQueryParameterConfigElement
+    public class StaticQueryParameterConfigElement : ParameterConfigElement
     {
-        internal StaticQueryParameterConfigElement(XElement element)
-        {
-            Element = element;
-        }
-
-        internal XElement Element { get; private set; }
-
-        public string Name
-        {
-            get { return ConfigXml.Get(Element, "name"); }
-        }
+        internal StaticQueryParameterConfigElement(XElement element) : base(element) { }
 
         public string Value
         {

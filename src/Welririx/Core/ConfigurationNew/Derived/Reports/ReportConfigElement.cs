@@ -309,9 +309,8 @@ namespace Welririx.Core.ConfigurationNew.Derived.Reports
         /// </summary>
         public object GetParameter(string name)
         {
-            return (object)_componentParameters.FirstOrDefault(p => p.Name == name)
-                ?? (object)_userOptionParameters.FirstOrDefault(p => p.Name == name)
-                ?? _staticQueryParameters.FirstOrDefault(p => p.Name == name);
+            return _componentParameters.Concat<ParameterConfigElement>(_userOptionParameters).Concat(_staticQueryParameters)
+                .FirstOrDefault(p => p.Name == name);
         }
 
         public void AddComponentParameter(string name, string componentListId)
@@ -334,20 +333,17 @@ namespace Welririx.Core.ConfigurationNew.Derived.Reports
         /// </summary>
         public void DeleteParameter(string name)
         {
-            foreach (ComponentParameterConfigElement p in _componentParameters.Where(p => p.Name == name).ToList())
+            RemoveParameters(_componentParameters, name);
+            RemoveParameters(_userOptionParameters, name);
+            RemoveParameters(_staticQueryParameters, name);
+        }
+
+        private static void RemoveParameters<T>(List<T> parameters, string name) where T : ParameterConfigElement
+        {
+            foreach (T p in parameters.Where(p => p.Name == name).ToList())
             {
                 p.Element.Remove();
-                _componentParameters.Remove(p);
-            }
-            foreach (UserPromptParameterConfigElement p in _userOptionParameters.Where(p => p.Name == name).ToList())
-            {
-                p.Element.Remove();
-                _userOptionParameters.Remove(p);
-            }
-            foreach (StaticQueryParameterConfigElement p in _staticQueryParameters.Where(p => p.Name == name).ToList())
-            {
-                p.Element.Remove();
-                _staticQueryParameters.Remove(p);
+                parameters.Remove(p);
             }
         }
 
