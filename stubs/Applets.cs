@@ -66,8 +66,15 @@ namespace Welririx.UI.Web
             foreach (object oEntry in s_Output)
             {
                 var oCommand = oEntry as PageCommand;
-                if (oCommand != null) oCommand.Apply();
                 aLines.Add(oEntry.ToString());
+                try
+                {
+                    if (oCommand != null) oCommand.Apply();
+                }
+                catch (Exception ex)
+                {
+                    aLines.Add("exception " + ex);
+                }
             }
             s_Output.Clear();
             return aLines;
