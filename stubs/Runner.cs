@@ -112,6 +112,7 @@ namespace Welririx.UI.Web
         {
             string sText = control.Visible ? "" : "hidden ";
             if (control is System.Web.UI.WebControls.WebControl && !((System.Web.UI.WebControls.WebControl)control).Enabled) sText += "Enabled=false ";
+            if (control is System.Web.UI.WebControls.WebControl && ((System.Web.UI.WebControls.WebControl)control).Style["display"] == "none") sText += "display:none ";
             var oValue = control as IValueControl;
             if (oValue != null && !(oValue.Value is GridState)) sText += "= " + oValue.Value;
             var oDropDown = control as DropDownBox;

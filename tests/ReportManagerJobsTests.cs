@@ -19,7 +19,7 @@ namespace Welririx.Reports.Tests
         /// <summary>One report of each type, on the General page and on pages.</summary>
         private const string EveryType = @"<REPORTS ssrsReportWebServiceUrl=""http://srv"" defaultBaseFilePath=""Reports\"">
   <PAGE applet=""general"" name=""general"">
-    <REPORT id=""1"" type=""SSRSDorverenReport"" displayText=""G1"" url=""/W/List"" reportOutput=""Excel"" />
+    <REPORT id=""1"" type=""SSRSDorverenReport"" displayText=""G1"" url=""/W/List"" useSSRSRootPath=""true"" reportOutput=""Excel"" />
     <REPORT id=""2"" type=""CrystalEmbeddedReport"" displayText=""G2"" filename=""A.rpt"" fileBasePath=""Reports\"" reportOutput=""Word"" />
     <REPORT id=""3"" type=""CorrespondanceReport"" displayText=""G3"" businessObjectComponent=""Welririx.Resources.Employee"" /></PAGE>
   <PAGE applet=""Welririx.Resources.EmployeeApplet"" name=""Details"">
@@ -138,7 +138,9 @@ namespace Welririx.Reports.Tests
                 string sMissing = Path.Combine(oSite.Folder, "missing");
                 oSite.Run(Open + Select("Opts"));
                 // the failed collect leaves the tree's change list in place; the save still writes (as its comments say)
-                Assert.DoesNotContain("CmdTreeResetStateChangeList", oSite.Run("set ebReportFileExportPath " + sMissing + "\nrule DefaultSaveRule"));
+                string sOut = oSite.Run("set ebReportFileExportPath " + sMissing + "\nrule DefaultSaveRule");
+                Has(sOut, "result Validation 34051 The report file export directory \"" + sMissing + "\" was not found.");
+                Assert.DoesNotContain("CmdTreeResetStateChangeList", sOut);
                 Has(File.ReadAllText(oSite.SavedFile), "reportFileExportPath=\"" + sMissing + "/\"");
             }
         }
@@ -148,7 +150,7 @@ namespace Welririx.Reports.Tests
         {
             var aCases = new[]
             {
-                new[] { "Reports.GeneralReports#1", "/GeneralSSRSReportSettings.ascx", "/SSRSLocation.ascx", "ebSSRSReportPath EditBox = /W/List", "ddSSRSReportOutput DropDownBox = Excel" },
+                new[] { "Reports.GeneralReports#1", "/GeneralSSRSReportSettings.ascx", "/SSRSLocation.ascx", "ebSSRSReportPath EditBox = /W/List", "useSSRSRootReportPath CheckBox = True", "ddSSRSReportOutput DropDownBox = Excel" },
                 new[] { "Reports.GeneralReports#2", "/GeneralCrystalEmbeddedReportSettings.ascx", "/FileReportLocation.ascx", "ebFilename EditBox = A.rpt", "ddReportOutput DropDownBox = Word" },
                 new[] { "Reports.GeneralReports#3", "/GeneralCorrespondanceReportSettings.ascx", "/GeneralAccessControl.ascx", "ebBOComponent EditBox = Welririx.Resources.Employee", "ddKeywordReportOutput DropDownBox = Html" },
                 new[] { Details + "#4", "/GeneralReportSettings.ascx", "/UrlReportLocation.ascx", "ddUrl DropDownBox = http://srv", "\"User options\" [FromDate|FromDate|From]" },
@@ -167,9 +169,11 @@ namespace Welririx.Reports.Tests
                 oSite.Run(Open);
                 foreach (string[] aCase in aCases)
                     Has(oSite.Run(Select(aCase[0]) + "show"), aCase.Skip(1).ToArray());
-                Has(oSite.Run("set ebDisplayText File 2\n" + Select(Details + "#11") + "rule DefaultSaveRule"),
+                // edits are kept when another report is selected before the save
+                Has(oSite.Run("set ebDisplayText File 2\n" + Select("Reports.GeneralReports#1") + "set useSSRSRootReportPath False\n" + Select(Details + "#11") + "rule DefaultSaveRule"),
                     "CmdTreeReplaceNode tree " + HR + ".Positions#6 [" + HR + ".Positions#6 \"File 2\"");
                 Has(File.ReadAllText(oSite.SavedFile), "displayText=\"File 2\" filename=\"R/C.pdf\"", "filename=\"E.rpt\" fileBasePath=\"Crystal\\\" reportOutput=\"Pdf\"");
+                Assert.DoesNotContain("useSSRSRootPath", File.ReadAllText(oSite.SavedFile));
             }
         }
 
@@ -185,6 +189,10 @@ namespace Welririx.Reports.Tests
                     "\"User options\" [FromDate|FromDate|From date]");
                 oSite.Run("rule DefaultSaveRule");
                 Has(File.ReadAllText(oSite.SavedFile), "<REPORT id=\"4\" type=\"CrystalEmbeddedReport\" displayText=\"Employee Details\"");
+                // a correspondence report hides the generic location; the next type shows it again
+                string sOut = oSite.Run(Select("Reports.GeneralReports#3") + "set ddReportType SSRSDorverenReport\nrule OnReportTypeChanged\nshow uccGenericReportLocation");
+                Has(sOut, "uccGenericReportLocation UserControlContainer ");
+                Assert.DoesNotContain("display:none", sOut);
             }
         }
 
@@ -213,6 +221,8 @@ namespace Welririx.Reports.Tests
                 Assert.DoesNotContain("swap ucReportSettings", sOut);
                 Has(oSite.Run("set ddReportType UrlReport\nrule OnReportTypeChanged\nrule DefaultSaveRule"), "swap ucReportLocation " + Views + "CrystalEnterpriseLocation.ascx");
                 Has(File.ReadAllText(oSite.SavedFile), "<REPORT id=\"8\" type=\"UrlReport\" displayText=\"New Report\" listOrder=\"2\" show=\"true\"");
+                // the General group's reports show their check state too
+                Has(oSite.Run("tree Reports.GeneralReports\nrule OnExpandChildren\nrule OnAddReport"), "[Reports.GeneralReports#9 \"New Report\" Checked three-state leaf");
             }
         }
 

@@ -1389,9 +1389,7 @@ namespace Welririx.Core.Reports
         public override Result DefaultSaveRule()
         {
             Result result = CollectData();
-            // This overwrites the result of CollectData. Only the outcome of CollectDataToBeSaved
-            // and the base save decide whether the view is marked clean.
-            result = CollectDataToBeSaved();
+            result += CollectDataToBeSaved();
             // The configuration is written before the base save rule runs and regardless of the
             // collected result.
             CurrentReportsConfig.Save("Edited by user " + CurrentUser.UserName + " in the Report Manager Applet");
@@ -2477,6 +2475,9 @@ namespace Welririx.Core.Reports
             string sReportComponentListParamUccName = ReportComponentListParamUccId;
             string sReportUserOptionsParamUccName = ReportUserOptionsParamUccId;
             string sDashboardJavascript = String.Empty;
+            // A correspondence report hides the generic location container below; every other
+            // type shows it again.
+            this.SetControlStyle(this.GenericReportLocationUccId, "display", "block");
 
             switch (iReportType)
             {
@@ -3430,6 +3431,10 @@ namespace Welririx.Core.Reports
                 if (PageHasControl(SSRS_EDITBOX_REPORT_PATH_ID, out oCtrlVal))
                 {
                     oReport.Url = Convert.ToString(oCtrlVal);
+                }
+                if (PageHasControl(SSRS_CHECKBOX_USE_ROOT_REPORT_ID, out oCtrlVal))
+                {
+                    oReport.UseSSRSRootPath = Convert.ToBoolean(oCtrlVal);
                 }
                 // The general check box and the SSRS check box are alternatives. Only the first
                 // one found supplies the value, because the "||" short-circuits.

@@ -496,7 +496,7 @@ namespace Welririx.Core.Reports.ReportHierarchy {
 						Welririx.Core.ConfigurationNew.Derived.Reports.ReportConfigElement reportConfig = pageConfig.AddNewReport(Welririx.Core.ConfigurationNew.Derived.Reports.ReportType.DorverenReport, "New Report");
 						reportConfig.Show = true;
 						Welririx.Core.Reports.ReportHierarchy.ReportHierarchyRepository repository = new Welririx.Core.Reports.ReportHierarchy.ReportHierarchyRepository(this.Configuration, _currentUser);
-						Welririx.Core.Reports.ReportHierarchy.ReportHierarchyItem report = repository.CreateReport(this.Items, page, reportConfig, page.HasCheckBox);
+						Welririx.Core.Reports.ReportHierarchy.ReportHierarchyItem report = repository.CreateReport(this.Items, page, reportConfig, true);
 						return report;
 				}
 
