@@ -111,8 +111,9 @@ namespace Welririx.UI.Web
         private static string Describe(Control control)
         {
             string sText = control.Visible ? "" : "hidden ";
-            if (control is System.Web.UI.WebControls.WebControl && !((System.Web.UI.WebControls.WebControl)control).Enabled) sText += "Enabled=false ";
-            if (control is System.Web.UI.WebControls.WebControl && ((System.Web.UI.WebControls.WebControl)control).Style["display"] == "none") sText += "display:none ";
+            var oWebControl = control as System.Web.UI.WebControls.WebControl;
+            if (oWebControl != null && !oWebControl.Enabled) sText += "Enabled=false ";
+            if (oWebControl != null && oWebControl.Style["display"] == "none") sText += "display:none ";
             var oValue = control as IValueControl;
             if (oValue != null && !(oValue.Value is GridState)) sText += "= " + oValue.Value;
             var oDropDown = control as DropDownBox;
