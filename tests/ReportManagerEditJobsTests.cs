@@ -54,6 +54,16 @@ namespace Welririx.Reports.Tests
                 string sSaved = File.ReadAllText(oSite.SavedFile);
                 Assert.DoesNotContain("name=\"Details\"", sSaved);
                 Assert.Contains("name=\"Positions\"", sSaved);
+
+                // the only Welririx page left goes with its family, but the group stays and takes a new page
+                sOut = oSite.Run("tree \"Reports.WelririxReports.Human Resources.Positions\"\nrule OnDeletePage\nanswer yes\n"
+                    + "tree Reports.WelririxReports\nrule OnAddPage\ntree \"#Welririx.Resources.EmployeeApplet|Absences\"\nrule OnSelect\nrule DefaultSaveRule");
+                Assert.Contains("CmdTreeDeleteNode tree Reports.WelririxReports.Human Resources\n", sOut);
+                Assert.DoesNotContain("CmdTreeDeleteNode tree Reports.WelririxReports\n", sOut);
+                Assert.Contains("CmdTreeSelectNode tree Reports.WelririxReports.Human Resources.Employees.Employee Absences#8", sOut);
+                sSaved = File.ReadAllText(oSite.SavedFile);
+                Assert.DoesNotContain("name=\"Positions\"", sSaved);
+                Assert.Contains("name=\"Absences\"", sSaved);
             }
         }
 

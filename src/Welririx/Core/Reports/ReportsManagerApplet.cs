@@ -1193,11 +1193,11 @@ namespace Welririx.Core.Reports
 
                 var itemToDelete = family;
                 
-                // This walks up from the deleted page's family and removes each ancestor that has
+                // This walks up from the deleted page's family and removes each family that has
                 // just become empty. For example, removing the only page of a family that is the
                 // only child of its parent removes both levels. The loop stops at the first
-                // ancestor that still has items.
-                while (itemToDelete.Items.Count == 0)
+                // ancestor that still has items or is not a family, such as the group.
+                while (itemToDelete.ItemType == ItemTypes.Family && itemToDelete.Items.Count == 0)
                 {
                     family = itemToDelete.Parent;
                     ReportHierarchyService.RemoveFromCache(itemToDelete.Id); //delete empty family from cache
