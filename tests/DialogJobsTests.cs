@@ -84,24 +84,25 @@ namespace Welririx.Reports.Tests
         }
 
         /// <summary>Runs the commands on the browser with a folder tree of its own under the web
-        /// root: {0} in the commands is that folder's node id.</summary>
+        /// root: {0} in the commands is that folder's node id, {1} its path.</summary>
         private static string RunBrowser(string commands, out string folderName)
         {
             folderName = "dialogs-" + Guid.NewGuid().ToString("N");
             string sFolder = Path.Combine(HostedSite.Root, "src", folderName);
             Directory.CreateDirectory(Path.Combine(sFolder, "Sub"));
             Directory.CreateDirectory(Path.Combine(sFolder, "Empty"));
-            Directory.CreateDirectory(sFolder + "config");
+            Directory.CreateDirectory(sFolder + "Config");
             File.WriteAllText(Path.Combine(sFolder, "Sub", "b.rpt"), "b");
+            File.WriteAllText(Path.Combine(sFolder + "Config", "secret.txt"), "s");
             try
             {
                 using (var oSite = new HostedSite())
-                    return oSite.Run(Browser + string.Format(commands, sFolder + "\\"));
+                    return oSite.Run(Browser + string.Format(commands, sFolder + "\\", sFolder));
             }
             finally
             {
                 Directory.Delete(sFolder, true);
-                Directory.Delete(sFolder + "config");
+                Directory.Delete(sFolder + "Config", true);
             }
         }
 
@@ -114,7 +115,8 @@ namespace Welririx.Reports.Tests
             string sFolder = Path.Combine(HostedSite.Root, "src", sName);
             Assert.Contains("modal \"Browse\"", sOut);
             Assert.Contains("[" + sFolder + "\\ \"" + sFolder + "\"]", sOut);
-            Assert.DoesNotContain(sName + "config", sOut);
+            // an excluded folder ("config") stays hidden in any case
+            Assert.DoesNotContain(sName + "Config", sOut);
             Assert.Contains("command CmdAddTreeNode tree " + sFolder + "\\ [" + sFolder + "\\/Sub\\ ", sOut);
             Assert.Contains("command CmdAddTreeNode tree " + sFolder + "\\/Sub\\ [" + sFolder + "\\/Sub\\/b.rpt \"" + sFolder + "\\/Sub\\/b.rpt\" leaf]", sOut);
             // the folder picked first leaves the browser open; Mono joins a listed name with '/'
@@ -125,10 +127,13 @@ namespace Welririx.Reports.Tests
         public void FileBrowserEmptyFolderHasNoMoreNodesAndAPathOutsideTheRootNothing()
         {
             string sName;
-            string sOut = RunBrowser("tree \"{0}/Empty\\\"\nrule GetChildNodes\ntree \"{0}/../../stubs\\\"\nrule GetChildNodes", out sName);
+            string sOut = RunBrowser("tree \"{0}/Empty\\\"\nrule GetChildNodes\ntree \"{0}/../../stubs\\\"\nrule GetChildNodes\n"
+                + "tree \"{1}Config\\\"\nrule GetChildNodes", out sName);
             string sFolder = Path.Combine(HostedSite.Root, "src", sName);
             Assert.Contains("command CmdNoMoreTreeNodes tree " + sFolder + "\\/Empty\\", sOut);
             Assert.DoesNotContain("stubs", sOut);
+            // an excluded folder's node id lists nothing
+            Assert.DoesNotContain(sName + "Config", sOut);
         }
 
         [Fact]
@@ -144,8 +149,8 @@ namespace Welririx.Reports.Tests
             Assert.Contains("control gdGeneralReports Grid \"General Reports\" [11|Staff Roster|CrystalEmbeddedReport]"
                 + " [12|Staff Costs|SSRSDorverenReport] [13|O'Brien Letter|CorrespondanceReport] [14|Leave Balances|CrystalEmbeddedReport]", aLines);
             Assert.Contains("control gdGeneralReports Grid \"General Reports\" [12|Staff Costs|SSRSDorverenReport] [11|Staff Roster|CrystalEmbeddedReport]", aLines);
-            // a type replaces the name filter
-            Assert.Contains("control gdGeneralReports Grid \"General Reports\" [11|Staff Roster|CrystalEmbeddedReport] [14|Leave Balances|CrystalEmbeddedReport]", aLines);
+            // a type is combined with the name filter
+            Assert.Contains("control gdGeneralReports Grid \"General Reports\" [11|Staff Roster|CrystalEmbeddedReport]", aLines);
             Assert.Contains("control ebReportName EditBox = ", aLines);
             Assert.Contains("control ddReportType DropDownBox = None items=None,Keyword,CrystalEmbedded", aLines);
             // picking with no row selected leaves the lookup open

@@ -75,28 +75,13 @@ namespace Welririx.Core.Reports
 			// directories of the web site are selectable
 			oTreeWeb.RootNode.IconUrl = "none";
 
-			// Lists the top-level folders of the web root. Folders whose names end with a listed
-			// suffix are left out; EndsWith is case-sensitive, so "Config" would still appear.
+			// Lists the top-level folders of the web root, leaving out the excluded ones.
 			string[] directories = Directory.GetDirectories(GetWWWRootPath());
 			for (int i = 0; i < directories.Length; i++)
 			{
                 string directory = directories[i];        
                 
-                if (!(directory.EndsWith("_private")
-                    || directory.EndsWith("_vti_cnf")
-                    || directory.EndsWith("_vti_log")
-                    || directory.EndsWith("_vti_pvt")
-                    || directory.EndsWith("_vti_script")
-                    || directory.EndsWith("_vti_txt")
-                    || directory.EndsWith("aspnet_client")
-                    || directory.EndsWith("config")
-                    || directory.EndsWith("Dashboard")
-                    || directory.EndsWith("DataMinerService")
-                    || directory.EndsWith("DynamicPortal8")
-                    || directory.EndsWith("Welririx8Services")
-                    || directory.EndsWith("WelririxReports")
-                    || directory.EndsWith("MappingServices")
-					|| directory.EndsWith("NextGen") ))
+                if (!IsExcludedDirectory(directory))
 				{
                     // A folder's node ID is its full path plus a trailing backslash. The backslash
                     // tells GetChildNodes and OnSelect that the node is a folder.
@@ -116,7 +101,7 @@ namespace Welririx.Core.Reports
 			string sActionNodeID = oTreeSelectionState.ActionNodeId;
 
 			// only need to process request when node clicked is a directory
-            if (sActionNodeID.EndsWith(@"\") && IsWithinWWWRoot(sActionNodeID))
+            if (sActionNodeID.EndsWith(@"\") && IsWithinWWWRoot(sActionNodeID) && !IsInExcludedDirectory(sActionNodeID))
 			{
                 String[] subdirecotires = Directory.GetDirectories(sActionNodeID);
                 for (int i = 0; i < subdirecotires.Length; i++)
@@ -192,6 +177,41 @@ namespace Welririx.Core.Reports
             string root = Path.GetFullPath(GetWWWRootPath()).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             string fullPath = Path.GetFullPath(path);
             return fullPath.StartsWith(root, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// Whether a folder is left out of the browser: its name ends with a listed suffix, in any
+        /// case.
+        /// </summary>
+        private static bool IsExcludedDirectory(string directory)
+        {
+            StringComparison ic = StringComparison.OrdinalIgnoreCase;
+            return (directory.EndsWith("_private", ic)
+                    || directory.EndsWith("_vti_cnf", ic)
+                    || directory.EndsWith("_vti_log", ic)
+                    || directory.EndsWith("_vti_pvt", ic)
+                    || directory.EndsWith("_vti_script", ic)
+                    || directory.EndsWith("_vti_txt", ic)
+                    || directory.EndsWith("aspnet_client", ic)
+                    || directory.EndsWith("config", ic)
+                    || directory.EndsWith("Dashboard", ic)
+                    || directory.EndsWith("DataMinerService", ic)
+                    || directory.EndsWith("DynamicPortal8", ic)
+                    || directory.EndsWith("Welririx8Services", ic)
+                    || directory.EndsWith("WelririxReports", ic)
+                    || directory.EndsWith("MappingServices", ic)
+					|| directory.EndsWith("NextGen", ic) );
+        }
+
+        /// <summary>
+        /// Whether a path inside the web root lies in a top-level folder that the browser leaves
+        /// out.
+        /// </summary>
+        private bool IsInExcludedDirectory(string path)
+        {
+            string root = Path.GetFullPath(GetWWWRootPath()).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            string topDirectory = Path.GetFullPath(path).Substring(root.Length).Split('\\', '/')[0];
+            return IsExcludedDirectory(topDirectory);
         }
 	}
 }

@@ -281,9 +281,9 @@ namespace Welririx.Core.Reports
 
             if (!sReportType.Trim().Equals(NullDefault.StringDefault) && !sReportType.ToUpper().Trim().Equals("NONE"))
             {
-                // If a type is chosen, this filter replaces the name filter rather than combining
-                // with it, so the name is then ignored.
-                sRowFilter = "gcReportType like '" + sReportType.Replace("'", "''") + "%'";
+                // If a type is chosen, this filter is combined with the name filter, if any.
+                sRowFilter += (sRowFilter.Equals(NullDefault.StringDefault) ? "" : " and ")
+                    + "gcReportType like '" + sReportType.Replace("'", "''") + "%'";
             }
 
             if (!sRowFilter.Trim().Equals(NullDefault.StringDefault))
