@@ -52,7 +52,7 @@ namespace Welririx.Reports.Tests
                 string sOut = oSite.Run(OpenDetails4 + "rule OnPopupFormula\nreturn bAllowReport = true;\n"
                     + "tree \"Reports.WelririxReports.Human Resources.Employees.Employee Details#5\"\nrule OnTreeSelect\nrule OnPopupFormula\nreturn bAllowReport = false;\n"
                     + "tree \"Reports.WelririxReports.Human Resources.Employees.Employee Details#4\"\nrule OnDeleteReport\nanswer yes\n"
-                    + "tree " + Details + "\nrule OnDeletePage\nanswer yes");
+                    + "tree " + Details + "\nrule OnDeletePage\nanswer yes\nrule DefaultSaveRule");
                 Assert.Contains("store handler " + Method4 + " deleted", sOut);
                 Assert.Contains("store handler AllowReport_Welririx_Resources_EmployeeApplet_Details_5 deleted", sOut);
             }
@@ -112,6 +112,12 @@ namespace Welririx.Reports.Tests
                 XElement oReport = SavedReport(oSite, "3");
                 Assert.Equal("C:\\Templates\\letter.xml", (string)oReport.Attribute("keywordTemplateFilePath"));
                 Assert.Equal("C:\\Xsl\\letter.XSLT", (string)oReport.Attribute("keywordXSLTFilePath"));
+
+                // a path with '/' opens in its folder, one without a folder in the application path
+                sOut = oSite.Run("set ebKeywordXSLTFilePath /srv/xsl/a.xsl\nrule OnClickKeywordXSLTFileAndPath\nreturn\n"
+                    + "set ebKeywordXMLTemplateFilePath letter.xml\nrule OnClickKeywordXMLFileAndPath");
+                Assert.Contains("child Welririx.Core.DataInput.DirectoryFileSearchApplet /srv/xsl True ABSOLUTEPATH", sOut);
+                Assert.Contains("child Welririx.Core.DataInput.DirectoryFileSearchApplet " + HostedSite.Root + "/src True ABSOLUTEPATH", sOut);
             }
         }
 

@@ -137,11 +137,11 @@ namespace Welririx.Reports.Tests
             {
                 string sMissing = Path.Combine(oSite.Folder, "missing");
                 oSite.Run(Open + Select("Opts"));
-                // the failed collect leaves the tree's change list in place; the save still writes (as its comments say)
+                // the failed collect leaves the tree's change list in place and the configuration unsaved
                 string sOut = oSite.Run("set ebReportFileExportPath " + sMissing + "\nrule DefaultSaveRule");
                 Has(sOut, "result Validation 34051 The report file export directory \"" + sMissing + "\" was not found.");
                 Assert.DoesNotContain("CmdTreeResetStateChangeList", sOut);
-                Has(File.ReadAllText(oSite.SavedFile), "reportFileExportPath=\"" + sMissing + "/\"");
+                Assert.False(File.Exists(oSite.SavedFile));
             }
         }
 
@@ -242,19 +242,27 @@ namespace Welririx.Reports.Tests
                 {
                     File.WriteAllText(oSite.ConfigFile, File.ReadAllText(oSite.ConfigFile).Replace("url=\"http://localhost/cards\"", "filename=\"" + sName + ".rpt\""));
                     oSite.Run(Open + Select(Details + "#5") + "rule OnPopupFormula\nreturn return true;");
-                    string sOut = oSite.Run("tree \"" + Details + "#5\"\nrule OnDeleteReport\nanswer no");
+                    // a delete that is cancelled with the applet keeps the files and the formula
+                    string sOut = oSite.Run("rule OnDeleteReport\nanswer yes\nrule OnCancel");
+                    Assert.DoesNotContain("deleted", sOut);
+                    Assert.True(File.Exists(Path.Combine(sViewer, sName + ".rpt")));
+
+                    sOut = oSite.Run(Open + "tree \"" + Details + "#5\"\nrule OnDeleteReport\nanswer no");
                     Has(sOut, "messagebox YesNo \"Delete Report\" \"Delete the report \"Employee Card\"?\"");
                     Assert.DoesNotContain("CmdTreeDeleteNode", sOut);
                     Assert.True(File.Exists(Path.Combine(sViewer, sName + ".rpt")));
 
-                    Has(oSite.Run("rule OnDeleteReport\nanswer yes"), "store handler AllowReport_Welririx_Resources_EmployeeApplet_Details_5 deleted",
-                        "CmdTreeDeleteNode tree " + Details + "#5");
+                    sOut = oSite.Run("rule OnDeleteReport\nanswer yes");
+                    Has(sOut, "CmdTreeDeleteNode tree " + Details + "#5");
+                    Assert.DoesNotContain("deleted", sOut);
+
+                    // the last report of the page: the page and its emptied family go, Human Resources stays;
+                    // the save renames the files and deletes the formula
+                    sOut = oSite.Run("tree \"" + Details + "#4\"\nrule OnDeleteReport\nanswer yes\nrule DefaultSaveRule");
+                    Has(sOut, "CmdTreeDeleteNode tree " + Details + "\n", "CmdTreeDeleteNode tree " + HR + ".Employees\n",
+                        "store handler AllowReport_Welririx_Resources_EmployeeApplet_Details_5 deleted");
                     Assert.True(File.Exists(Path.Combine(sViewer, "H8RPTDEL_" + sName + ".rpt")));
                     Assert.True(File.Exists(Path.Combine(sViewer, "H8RPTDEL_" + sName + ".xml")));
-
-                    // the last report of the page: the page and its emptied family go, Human Resources stays
-                    sOut = oSite.Run("tree \"" + Details + "#4\"\nrule OnDeleteReport\nanswer yes\nrule DefaultSaveRule");
-                    Has(sOut, "CmdTreeDeleteNode tree " + Details + "\n", "CmdTreeDeleteNode tree " + HR + ".Employees\n");
                     Assert.DoesNotContain("CmdTreeDeleteNode tree " + HR + "\n", sOut);
                     Assert.DoesNotContain("Welririx.Resources.EmployeeApplet", File.ReadAllText(oSite.SavedFile));
                 }

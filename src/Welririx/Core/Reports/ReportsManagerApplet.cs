@@ -73,6 +73,8 @@ namespace Welririx.Core.Reports
 
         private const string m_sReportComponentListParamUccId_StateId = "ComponentListParameterUccId";
         private const string m_sReportUserOptionsParamUccId_StateId = "UserOptionsParameterUccId";
+        private const string m_sReportFilesToDelete_StateId = "ReportFilesToDelete";
+        private const string m_sReportFormulasToDelete_StateId = "ReportFormulasToDelete";
 
         //PageServiceState
         private const string ReportHierarchyServiceStateId = "ReportHierarchyService";
@@ -178,6 +180,8 @@ namespace Welririx.Core.Reports
             ClearStateValue(m_sReportParamGroupAreaId_StateId);
             ClearStateValue(m_sReportSettingsUccId_StateId);
             ClearStateValue(m_sAccessControlUccId_StateId);
+            ClearStateValue(m_sReportFilesToDelete_StateId);
+            ClearStateValue(m_sReportFormulasToDelete_StateId);
 
             ClearStateValue("GenericReportLocationUccId");
             ClearStateValue("GenericReportParametersUccId");
@@ -289,6 +293,21 @@ namespace Welririx.Core.Reports
         {
             get { return (String)GetStateValue(m_sActionNodeId); }
             set { SaveStateValue(m_sActionNodeId, value); }
+        }
+
+        /// <summary>
+        /// The reports deleted since the last save whose files or formulas (by state id) are
+        /// released when the configuration is saved.
+        /// </summary>
+        private List<ReportConfigElement> GetDeletedReports(string sStateId)
+        {
+            List<ReportConfigElement> reports = (List<ReportConfigElement>)GetStateValue(sStateId);
+            if (reports == null)
+            {
+                reports = new List<ReportConfigElement>();
+                SaveStateValue(sStateId, reports);
+            }
+            return reports;
         }
 
         private String ReportParametersGroupAreaId
@@ -585,12 +604,13 @@ namespace Welririx.Core.Reports
                 CurPath = (string)GetControlValue(sDecoratedName);
             }
 
-            // An existing path opens the browser in that file's folder. The folder is the text
-            // before the last backslash, so a path without a backslash makes Substring throw.
-            if (CurPath != NullDefault.StringDefault)
+            // An existing path opens the browser in that file's folder, the text before the last
+            // backslash or slash; a path without a folder opens it in the application path.
+            int iFolderEnd = CurPath.LastIndexOfAny(new char[] { '\\', '/' });
+            if (CurPath != NullDefault.StringDefault && iFolderEnd > 0)
             {
                 result += CallChildApplet(directoryFileSearchAppletMoniker,
-                                          new EventDelegate(OnCloseKeywordXMLFileAndPath),CurPath.Substring(0,CurPath.LastIndexOf("\\")) , true, "ABSOLUTEPATH");
+                                          new EventDelegate(OnCloseKeywordXMLFileAndPath),CurPath.Substring(0,iFolderEnd) , true, "ABSOLUTEPATH");
             }
             else
             {
@@ -631,10 +651,11 @@ namespace Welririx.Core.Reports
                 CurPath = (string)GetControlValue(sDecoratedName);
             }
 
-            if (CurPath != NullDefault.StringDefault)
+            int iFolderEnd = CurPath.LastIndexOfAny(new char[] { '\\', '/' });
+            if (CurPath != NullDefault.StringDefault && iFolderEnd > 0)
             {
                 result += CallChildApplet(directoryFileSearchAppletMoniker,
-                                          new EventDelegate(OnCloseKeywordXSLTFileAndPath),CurPath.Substring(0,CurPath.LastIndexOf("\\")) , true, "ABSOLUTEPATH");
+                                          new EventDelegate(OnCloseKeywordXSLTFileAndPath),CurPath.Substring(0,iFolderEnd) , true, "ABSOLUTEPATH");
             }
             else
             {
@@ -1094,10 +1115,10 @@ namespace Welririx.Core.Reports
 
                 var report = ReportHierarchyService.GetConfig<ReportConfigElement>(clickedNodeId);
                 var page = ReportHierarchyService.Find(clickedNodeId).Parent;
-                // Files and the formula are handled while the report configuration is still
-                // present, because both are read from it.
-                result += SetFilesToBeDeleted(report);
-                result += DeleteFormula(report);
+                // Files and the formula are read from the report configuration, which is kept
+                // until the save releases them; a cancel leaves both in place.
+                GetDeletedReports(m_sReportFilesToDelete_StateId).Add(report);
+                GetDeletedReports(m_sReportFormulasToDelete_StateId).Add(report);
                 ReportHierarchyService.RemoveReport(clickedNodeId);
 
                 Page.AddCommand(new CmdTreeDeleteNode("tree", clickedNodeId));
@@ -1298,11 +1319,11 @@ namespace Welririx.Core.Reports
                 bool returnToBlankScreen = false;
                 ReportConfigElement currentReport = CurrentReportConfig;
 
-                // The formulas of all the page's reports are deleted. If one of them is open in
-                // the editor, the blank view is shown instead.
+                // The formulas of all the page's reports are deleted when the configuration is
+                // saved. If one of them is open in the editor, the blank view is shown instead.
                 foreach (ReportConfigElement report in page.Reports)
                 {
-                    DeleteFormula(report);
+                    GetDeletedReports(m_sReportFormulasToDelete_StateId).Add(report);
                     if (currentReport == report)
                     {
                         returnToBlankScreen = true;
@@ -1390,9 +1411,23 @@ namespace Welririx.Core.Reports
         {
             Result result = CollectData();
             result += CollectDataToBeSaved();
-            // The configuration is written before the base save rule runs and regardless of the
-            // collected result.
-            CurrentReportsConfig.Save("Edited by user " + CurrentUser.UserName + " in the Report Manager Applet");
+            // The configuration is written before the base save rule runs, only when the
+            // collected data is valid. Then the files and formulas of the reports deleted since
+            // the last save are released.
+            if (!result.HasFailed)
+            {
+                CurrentReportsConfig.Save("Edited by user " + CurrentUser.UserName + " in the Report Manager Applet");
+                foreach (ReportConfigElement report in GetDeletedReports(m_sReportFilesToDelete_StateId))
+                {
+                    result += SetFilesToBeDeleted(report);
+                }
+                foreach (ReportConfigElement report in GetDeletedReports(m_sReportFormulasToDelete_StateId))
+                {
+                    result += DeleteFormula(report);
+                }
+                ClearStateValue(m_sReportFilesToDelete_StateId);
+                ClearStateValue(m_sReportFormulasToDelete_StateId);
+            }
             result += base.DefaultSaveRule();
             if (result.IsSuccess)
             {
@@ -2279,14 +2314,16 @@ namespace Welririx.Core.Reports
                     }
                 }
 
+                // A stored Dataset output, removed above, falls back to Pdf; any other stored
+                // value is selected.
                 if (oReport.ReportOutput.Equals(ReportOutput.Dataset.ToString(), StringComparison.InvariantCultureIgnoreCase) && oReport.ReportType == ReportType.CrystalEmbeddedReport)
                 {
                     ddCrystalOutput.SelectedValue = ReportOutput.Pdf.ToString();
                 }
-
-                // This assignment runs after the Pdf fallback and overrides it with the stored
-                // value.
-                ddCrystalOutput.SelectedValue = oReport.ReportOutput;
+                else
+                {
+                    ddCrystalOutput.SelectedValue = oReport.ReportOutput;
+                }
 
             }
 
@@ -3478,7 +3515,7 @@ namespace Welririx.Core.Reports
                     if (oReport.UsesDefaultPath)
                     {
                         oReport.FileBasePath = CurrentReportsConfig.Config.DefaultBaseFilePath;
-                        SetControlValue(GENRPTSTG_DDB_BASEPTH, Convert.ToString(oReport.FileBasePath));
+                        SetControlValue(GetDecoratedName(GENRPTSTG_DDB_BASEPTH), Convert.ToString(oReport.FileBasePath));
                     }
                     else if (Convert.ToBoolean(GetControlValue(GetDecoratedName("radCEPreConfigured"))))
                     {
