@@ -59,6 +59,20 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
+        public void R17_AReportAddedUnderADeletedReportsIdKeepsItsFormula()
+        {
+            using (var oSite = new HostedSite())
+            {
+                File.WriteAllText(oSite.ConfigFile, File.ReadAllText(oSite.ConfigFile).Replace("id=\"5\"", "id=\"8\""));
+                string s8 = "tree \"Reports.WelririxReports.Human Resources.Employees.Employee Details#8\"\n";
+                string sOut = oSite.Run(Open + s8 + "rule OnTreeSelect\nrule OnPopupFormula\nreturn return true;\n" + s8 + "rule OnDeleteReport\nanswer yes\n"
+                    + "tree " + Details + "\nrule OnAddReport\n" + s8 + "rule OnTreeSelect\nrule OnPopupFormula\nreturn return false;\nrule DefaultSaveRule");
+                Assert.DoesNotContain("deleted", sOut);
+                Assert.Equal("true", (string)SavedReport(oSite, "8").Attribute("usesAccessFormula"));
+            }
+        }
+
+        [Fact]
         public void R17_ASignatureMismatchUpdatesTheEvent()
         {
             string sContent = File.ReadAllText(Path.Combine(HostedSite.Root, "stubs/Data/ContentConfig.xml"));

@@ -1423,7 +1423,12 @@ namespace Welririx.Core.Reports
                 }
                 foreach (ReportConfigElement report in GetDeletedReports(m_sReportFormulasToDelete_StateId))
                 {
-                    result += DeleteFormula(report);
+                    // A report added since on the same page with the same id owns the formula now.
+                    PageConfigElement page = CurrentReportsConfig.Config.GetPage(report.Page.AppletMoniker, report.Page.PageName);
+                    if (page == null || page.GetReport(report.ReportId) == null)
+                    {
+                        result += DeleteFormula(report);
+                    }
                 }
                 ClearStateValue(m_sReportFilesToDelete_StateId);
                 ClearStateValue(m_sReportFormulasToDelete_StateId);
