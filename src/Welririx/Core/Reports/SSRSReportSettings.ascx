@@ -1,4 +1,4 @@
-<%@ Control Language="C#" Inherits="ReportsManagerApplet.SSRSReportParameters" %>
+<%@ Control Language="C#" Inherits="ReportsManagerApplet.SSRSReportSettings" %>
 <div><w:CheckBox ID="cbDefaultPrint" runat="server" Text="Default print" /></div>
 <div><w:CheckBox ID="cbIsDocument" runat="server" Text="Is a document" /></div>
 <div><w:CheckBox ID="cbIsUseForLookupsOnly" runat="server" Text="For lookups only" /></div>

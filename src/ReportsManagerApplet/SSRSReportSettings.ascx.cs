@@ -2,7 +2,7 @@ using System;
 
 namespace ReportsManagerApplet
 {
-  public class SSRSReportParameters : System.Web.UI.UserControl
+  public class SSRSReportSettings : System.Web.UI.UserControl
   {
     /// <summary>
     /// Each field is bound by ID to a control in the matching markup; a renamed field stays null at
