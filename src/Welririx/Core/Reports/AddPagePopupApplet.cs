@@ -332,7 +332,7 @@ namespace Welririx.Core.Reports
 						// name attribute will be the unique invariant name for the page
 						string sPageName = oTextReader.GetAttribute("name");
 
-						//lay for the title attribute as the node display text
+						//use the title attribute as the node display text
 						sTitle = oTextReader.GetAttribute("title");
 						
 						// create page tree node with proper prefix pre-pended to the page name
@@ -389,7 +389,7 @@ namespace Welririx.Core.Reports
 				//error message
 				string sErrorMessage = LoadLocalString("NotAPageError");
 
-				//standoff a message box and return
+				//show a message box and return
 				return OpenMessageBox(sErrorMessage);
 			}
 		}

@@ -103,11 +103,11 @@ namespace Welririx.Core.Reports
 			// only need to process request when node clicked is a directory
             if (sActionNodeID.EndsWith(@"\") && IsWithinWWWRoot(sActionNodeID) && !IsInExcludedDirectory(sActionNodeID))
 			{
-                String[] subdirecotires = Directory.GetDirectories(sActionNodeID);
-                for (int i = 0; i < subdirecotires.Length; i++)
+                String[] subdirectories = Directory.GetDirectories(sActionNodeID);
+                for (int i = 0; i < subdirectories.Length; i++)
                 {
 					//Add them
-                    String directory = subdirecotires[i];
+                    String directory = subdirectories[i];
                     // Subfolders are not filtered here; only the top level applies the exclusion
                     // list.
                     TreeNodeWeb oChildNode = new TreeNodeWeb(directory + @"\", directory);
@@ -128,7 +128,7 @@ namespace Welririx.Core.Reports
                 }
 
                 //if no child nodes
-                if (subdirecotires.Length == 0 && files.Length == 0)
+                if (subdirectories.Length == 0 && files.Length == 0)
                 {
                     //Tell User that there are no more items in the tree control
                     Page.AddCommand(new CmdNoMoreTreeNodes("tree", sActionNodeID));

@@ -256,11 +256,11 @@ namespace Welririx.Core.Reports
                 {
                     foreach (ReportConfigElement oReport in oPage.Reports)
                     {
-                        int sReportID       = Converter.CastToInt(oReport.UniqueId);
+                        int iReportID       = Converter.CastToInt(oReport.UniqueId);
                         string sDisplayText = oReport.DisplayText;
                         string sRptType     = oReport.ReportType.ToString();
 
-                        dtBaseTable.Rows.Add(new object[] {sReportID, sDisplayText, sRptType});
+                        dtBaseTable.Rows.Add(new object[] {iReportID, sDisplayText, sRptType});
                     }
                 }
             }

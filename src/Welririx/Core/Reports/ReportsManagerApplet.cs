@@ -818,7 +818,7 @@ namespace Welririx.Core.Reports
         {
             Result result = Result.Success;
             string complistId = "MyApplication";
-            string messageName = "Welririx.Core.Attachments.ExistingCatalogsPopupApplet";
+            string popupAppletMoniker = "Welririx.Core.Attachments.ExistingCatalogsPopupApplet";
             string typeName = "Welririx.Resources.Employee";
             var employee = (IEmployee)NewComponent(typeName);
             CompList.Add(employee, complistId);
@@ -839,7 +839,7 @@ namespace Welririx.Core.Reports
                 // a single argument.
                 object[] parms = new object[] { attInfo, attColl, 0, true };
                 object[] args = new object[] { parms as object };
-                result = CallChildApplet(messageName, new EventDelegate(CatalogPopupClosed), args);    
+                result = CallChildApplet(popupAppletMoniker, new EventDelegate(CatalogPopupClosed), args);    
             }
             return result;
         }
@@ -852,7 +852,7 @@ namespace Welririx.Core.Reports
         {
             Result result = Result.Success;
             string complistId = "MyApplication";
-            string messageName = "Welririx.Core.Attachments.ExistingCatalogsPopupApplet";
+            string popupAppletMoniker = "Welririx.Core.Attachments.ExistingCatalogsPopupApplet";
             string typeName = "Welririx.Resources.Employee";
             var employee = (IEmployee)NewComponent(typeName);
             CompList.Add(employee, complistId);
@@ -871,7 +871,7 @@ namespace Welririx.Core.Reports
 
                 object[] parms = new object[] { attInfo, attColl, 0, true };
                 object[] args = new object[] { parms as object };
-                result = CallChildApplet(messageName, new EventDelegate(AttachmentPopupClosed), args);    
+                result = CallChildApplet(popupAppletMoniker, new EventDelegate(AttachmentPopupClosed), args);    
             }
             return result;
         }
@@ -1186,8 +1186,8 @@ namespace Welririx.Core.Reports
         public Result OnConfirmDeleteFormula(params object[] oConfirmed)
         {
             // The first argument is assumed to be present and a string.
-            string result = (string)oConfirmed[0];
-            if (result.ToLower() == "yes")
+            string answer = (string)oConfirmed[0];
+            if (answer.ToLower() == "yes")
             {
                 DeleteFormula(CurrentReportConfig);
                 return RefreshFormula();                
@@ -1706,7 +1706,7 @@ namespace Welririx.Core.Reports
                 oReport.ReportType.Equals(ReportType.CorrespondanceReport))
             {
                 // For the four types, add the parameters to the list.
-                // Since the deletion occurs based on index, it shouldn't pose an issue to have duplicates in the list.
+                // Since the deletion occurs based on name, it shouldn't pose an issue to have duplicates in the list.
 
                 foreach (ComponentParameterConfigElement comPar in oReport.ComponentParameters)
                 {
@@ -1732,9 +1732,9 @@ namespace Welririx.Core.Reports
                 }
             }
 
-            foreach (string indexValue in list)
+            foreach (string parameterName in list)
             {
-                oReport.DeleteParameter(indexValue);
+                oReport.DeleteParameter(parameterName);
             }
 
             return result;
@@ -1978,13 +1978,13 @@ namespace Welririx.Core.Reports
             ReportsConfig config = CurrentReportsConfig;
 
             // setup editbox that shows the report service url
-            var editbox1 = FindControl(GetDecoratedName("ebSSRSReportWebServiceUrl")) as EditBox;
+            var ebSSRSReportWebServiceUrl = FindControl(GetDecoratedName("ebSSRSReportWebServiceUrl")) as EditBox;
 
             // setup editbox that shows the report manager url
-            var editbox3 = FindControl(GetDecoratedName("ebSSRSReportManagerUrl")) as EditBox;
+            var ebSSRSReportManagerUrl = FindControl(GetDecoratedName("ebSSRSReportManagerUrl")) as EditBox;
 
             // setup editbox that shows the root report path
-            var editbox4 = FindControl(GetDecoratedName("ebSSRSRootReportPath")) as EditBox;
+            var ebSSRSRootReportPath = FindControl(GetDecoratedName("ebSSRSRootReportPath")) as EditBox;
 
             var ebCrystalEnterpriseServer = FindControl(GetDecoratedName("ebCrystalEnterpriseServer")) as EditBox;
 
@@ -2013,9 +2013,9 @@ namespace Welririx.Core.Reports
             radPreCryBasePath.OnChangeScript = string.Format(@"getControl(""{0}"").setEnabled((this.getControlValue()) );getControl(""{1}"").setEnabled( !(this.getControlValue()) );", ddDefaultCryBasePaths.ClientID, ebDefaultCryBasePath.ClientID);
             radCryBasePath.OnChangeScript = string.Format(@"getControl(""{0}"").setEnabled((this.getControlValue()) );getControl(""{1}"").setEnabled( !(this.getControlValue()) );", ebDefaultCryBasePath.ClientID, ddDefaultCryBasePaths.ClientID);
 
-            editbox1.Text = config.Config.SSRSReportWebServiceUrl;
-            editbox3.Text = config.Config.SSRSReportManagerUrl;
-            editbox4.Text = config.Config.SSRSRootReportPath;
+            ebSSRSReportWebServiceUrl.Text = config.Config.SSRSReportWebServiceUrl;
+            ebSSRSReportManagerUrl.Text = config.Config.SSRSReportManagerUrl;
+            ebSSRSRootReportPath.Text = config.Config.SSRSRootReportPath;
 
             foreach (string item in config.GetUrlsInUse())
             {
@@ -2032,9 +2032,9 @@ namespace Welririx.Core.Reports
             chkUseReportServerForParameterOptions.Checked = config.Config.UseReportServerForParameterOptions;
             chkAlphaOrder.Checked = config.Config.ArrangeInAlphaOrder;
 
-            var ddrCrystalReportsVersion = FindControl(GetDecoratedName("ddCrystalReportsVersion")) as DropDownBox;
-            ddrCrystalReportsVersion.SetItemsFromEnum(typeof(CrystalReportsVersion));
-            ddrCrystalReportsVersion.SelectedText = config.Config.CrystalReportsVersion;
+            var ddCrystalReportsVersion = FindControl(GetDecoratedName("ddCrystalReportsVersion")) as DropDownBox;
+            ddCrystalReportsVersion.SetItemsFromEnum(typeof(CrystalReportsVersion));
+            ddCrystalReportsVersion.SelectedText = config.Config.CrystalReportsVersion;
 
             var ebDefaultReportFileSystemPath = FindControl(GetDecoratedName("ebDefaultReportFileSystemPath")) as EditBox;
             ebDefaultReportFileSystemPath.Text = config.Config.DefaultReportFileSystemPath;
@@ -2209,7 +2209,7 @@ namespace Welririx.Core.Reports
 
             object oCtrlVal = null;
             object oCtrl = null;
-            CheckBox chkEncapsulate = null;
+            CheckBox chkDefaultUrl = null;
             CheckBox chkDfltPrint = null;
             CheckBox chkIsDocument = null;
             CheckBox chkLookupsOnly = null;
@@ -2217,7 +2217,7 @@ namespace Welririx.Core.Reports
             EditBox ebFormulaSource = null;
             EditBox ebFormula = null;
             EditBox ebEmailComponent = null;
-            EditBox ebEmailComponent2 = null;
+            EditBox ebAttachment = null;
             EditBox ebBOComponent = null;
             EditBox ebKywrdXMLFilePath = null;
             EditBox ebKywrdXSLTFilePath = null;
@@ -2234,20 +2234,20 @@ namespace Welririx.Core.Reports
             Grid gdParameters = null;
             Grid gdOptions = null;
             Grid gdQueryParameters = null;
-            GridState oGridState2 = null;
-            GridState oGridState = null;
-            GridState oGridState3 = null;
+            GridState oOptionsGridState = null;
+            GridState oParametersGridState = null;
+            GridState oQueryParametersGridState = null;
 
             if (this.PageHasControl(GENRPTSTG_CHB_DEFAULTURL,true,out oCtrlVal,out oCtrl) || PageHasControl(SSRS_CHB_DEFAULTURL, true, out oCtrlVal, out oCtrl))
             {
-                chkEncapsulate = (CheckBox)oCtrl;
-                chkEncapsulate.Checked = oReport.UsesDefaultPath;
+                chkDefaultUrl = (CheckBox)oCtrl;
+                chkDefaultUrl.Checked = oReport.UsesDefaultPath;
                 // The default Url drop-down box is hidden only when the SSRS check box is also
                 // present and the default is checked.
                 if (this.PageHasControl(GENRPTSTG_DDB_URL,true,out oCtrlVal,out oCtrl) && PageHasControl(SSRS_CHB_DEFAULTURL))
                 {
                     ddConnectivity = (DropDownBox)oCtrl;
-                    if (chkEncapsulate.Checked)
+                    if (chkDefaultUrl.Checked)
                     {
                         ddConnectivity.Visible = false;
                     }
@@ -2361,13 +2361,13 @@ namespace Welririx.Core.Reports
           
             if (this.PageHasControl(KEYRPTSTG_EB_ATTACHCATALG,true,out oCtrlVal,out oCtrl))
             {
-                ebEmailComponent2 = (EditBox)oCtrl;
-                ebEmailComponent2.Text = oReport.AttachmentCatalog;
+                ebAttachment = (EditBox)oCtrl;
+                ebAttachment.Text = oReport.AttachmentCatalog;
             }
             if (this.PageHasControl(KEYRPTSTG_EB_ATTACHCMPNT,true,out oCtrlVal,out oCtrl))
             {
-                ebEmailComponent2 = (EditBox)oCtrl;
-                ebEmailComponent2.Text = oReport.AttachmentComponent;
+                ebAttachment = (EditBox)oCtrl;
+                ebAttachment.Text = oReport.AttachmentComponent;
             }
 
             if (this.PageHasControl(SSRS_EDITBOX_REPORT_PATH_ID, true, out oCtrlVal, out oCtrl))
@@ -2432,20 +2432,20 @@ namespace Welririx.Core.Reports
             if (this.PageHasControl(GENRPTSTG_GRD_PARAMETERS,true,out oCtrlVal,out oCtrl))
             {
                 gdParameters = (Grid)oCtrl;
-                oGridState = gdParameters.State;
+                oParametersGridState = gdParameters.State;
             }
             if (this.PageHasControl(GENRPTSTG_GRD_OPTIONS,true,out oCtrlVal,out oCtrl))
             {
                 gdOptions = (Grid)oCtrl;
-                oGridState2 = gdOptions.State;
+                oOptionsGridState = gdOptions.State;
             }
             if (this.PageHasControl(GENRPTSTG_GRD_QUERYPARAMETERS,true,out oCtrlVal,out oCtrl))
             {
                 gdQueryParameters = (Grid)oCtrl;
-                oGridState3 = gdQueryParameters.State;
+                oQueryParametersGridState = gdQueryParameters.State;
             }
 
-            RefreshGrids(oGridState2,oGridState,oGridState3);
+            RefreshGrids(oOptionsGridState,oParametersGridState,oQueryParametersGridState);
             RefreshFormula();
 
             // Reports on a dashboard page get a read-only parameter grid. Their formula and
@@ -2552,22 +2552,22 @@ namespace Welririx.Core.Reports
 
                     ShowReportParameters(true);
 
-                    var ddConnectivity = (DropDownBox)FindControl(GetDecoratedName(GENRPTSTG_DDB_URL));
-                    var chkDfltBasePath = (CheckBox)FindControl(GetDecoratedName(GENRPTSTG_CHB_DEFAULTURL));
-                    var radBase = (RadioButton)FindControl(GetDecoratedName("radUrlPreConfigured"));
-                    var radCustom = (RadioButton)FindControl(GetDecoratedName("radUrlCustom"));
-                    var ebBase = (EditBox)FindControl(GetDecoratedName("ebUrl"));
+                    var ddUrl = (DropDownBox)FindControl(GetDecoratedName(GENRPTSTG_DDB_URL));
+                    var chkDefaultUrl = (CheckBox)FindControl(GetDecoratedName(GENRPTSTG_CHB_DEFAULTURL));
+                    var radPreConfiguredUrl = (RadioButton)FindControl(GetDecoratedName("radUrlPreConfigured"));
+                    var radCustomUrl = (RadioButton)FindControl(GetDecoratedName("radUrlCustom"));
+                    var ebUrl = (EditBox)FindControl(GetDecoratedName("ebUrl"));
                     // The script resizes the location container after controls are shown or
                     // hidden, so its height follows the visible content.
                     sDashboardJavascript = string.Format(@"getControl(""{0}"")._resizeUCC()", ((Welririx.UI.Web.Controls.UserControlContainer)this.FindControl(GetDecoratedName("ucReportLocation"))).ClientID);
                     // Checking "use default" hides the drop-down box, the edit box and both radio
                     // buttons. Unchecking shows them again, and each change also resizes the
                     // container.
-                    chkDfltBasePath.OnChangeScript = string.Format(@"getControl(""{0}"").setVisible( !(this.getControlValue()) );getControl(""{1}"").setVisible( !(this.getControlValue()) );getControl(""{2}"").setVisible( !(this.getControlValue()) );getControl(""{3}"").setVisible( !(this.getControlValue()) );{4}", ddConnectivity.ClientID, ebBase.ClientID, radCustom.ClientID, radBase.ClientID, sDashboardJavascript);
+                    chkDefaultUrl.OnChangeScript = string.Format(@"getControl(""{0}"").setVisible( !(this.getControlValue()) );getControl(""{1}"").setVisible( !(this.getControlValue()) );getControl(""{2}"").setVisible( !(this.getControlValue()) );getControl(""{3}"").setVisible( !(this.getControlValue()) );{4}", ddUrl.ClientID, ebUrl.ClientID, radCustomUrl.ClientID, radPreConfiguredUrl.ClientID, sDashboardJavascript);
                     string dfltText = LoadLocalString("DefaultUrlText");
-                    chkDfltBasePath.Text = string.Format(dfltText, Convert.ToString(CurrentReportsConfig.Config.DefaultBaseUrl));
-                    radBase.OnChangeScript = string.Format(@"getControl(""{0}"").setEnabled((this.getControlValue()) );getControl(""{1}"").setEnabled( !(this.getControlValue()) );{2}", ddConnectivity.ClientID, ebBase.ClientID, sDashboardJavascript);
-                    radCustom.OnChangeScript = string.Format(@"getControl(""{0}"").setEnabled((this.getControlValue()) );getControl(""{1}"").setEnabled( !(this.getControlValue()) );{2}", ebBase.ClientID, ddConnectivity.ClientID, sDashboardJavascript);
+                    chkDefaultUrl.Text = string.Format(dfltText, Convert.ToString(CurrentReportsConfig.Config.DefaultBaseUrl));
+                    radPreConfiguredUrl.OnChangeScript = string.Format(@"getControl(""{0}"").setEnabled((this.getControlValue()) );getControl(""{1}"").setEnabled( !(this.getControlValue()) );{2}", ddUrl.ClientID, ebUrl.ClientID, sDashboardJavascript);
+                    radCustomUrl.OnChangeScript = string.Format(@"getControl(""{0}"").setEnabled((this.getControlValue()) );getControl(""{1}"").setEnabled( !(this.getControlValue()) );{2}", ebUrl.ClientID, ddUrl.ClientID, sDashboardJavascript);
 
                     IEnumerable<string> urlsInUseSSRS = CurrentReportsConfig.GetUrlsInUse(oReport.ReportType);
                     foreach (string item in urlsInUseSSRS)
@@ -2576,16 +2576,16 @@ namespace Welririx.Core.Reports
                         // entries.
                         if (item != null && item != string.Empty)
                         {
-                            ddConnectivity.Items.Add(new DropDownItem(item, item, null));
+                            ddUrl.Items.Add(new DropDownItem(item, item, null));
                         }
                     }
 
-                    ddConnectivity.SelectedValue = CurrentReportConfig.Url;
-                    ddConnectivity.IsVisible = !CurrentReportConfig.UsesDefaultPath;
-                    radCustom.IsVisible = !CurrentReportConfig.UsesDefaultPath;
-                    radBase.IsVisible = !CurrentReportConfig.UsesDefaultPath;
-                    ebBase.Visible = !CurrentReportConfig.UsesDefaultPath;
-                    chkDfltBasePath.Checked = CurrentReportConfig.UsesDefaultPath;
+                    ddUrl.SelectedValue = CurrentReportConfig.Url;
+                    ddUrl.IsVisible = !CurrentReportConfig.UsesDefaultPath;
+                    radCustomUrl.IsVisible = !CurrentReportConfig.UsesDefaultPath;
+                    radPreConfiguredUrl.IsVisible = !CurrentReportConfig.UsesDefaultPath;
+                    ebUrl.Visible = !CurrentReportConfig.UsesDefaultPath;
+                    chkDefaultUrl.Checked = CurrentReportConfig.UsesDefaultPath;
 
                     // swap access control (persists between report types)
                     SwapView(sAccessControlUccName, PagePath + m_sGeneralAccessControlUrl);
@@ -2770,22 +2770,22 @@ namespace Welririx.Core.Reports
 
                     // save control pointers now
                     var ddCESrvPath = (DropDownBox)FindControl(GetDecoratedName(CENTRPTSTG_DDB_CENTPATH));
-                    var ebCESrvPath = (EditBox)FindControl(GetDecoratedName("ebCrystalEnterpriseUrl"));
+                    var ebCESrvUrl = (EditBox)FindControl(GetDecoratedName("ebCrystalEnterpriseUrl"));
                     var ebCEDocName = (EditBox)FindControl(GetDecoratedName(CENTRPTSTG_EB_DOCNAME));
                     var radCECann = (RadioButton)FindControl(GetDecoratedName("radCryEntPreConfigured"));
                     var radCECust = (RadioButton)FindControl(GetDecoratedName("radCryEntCustom"));
-                    var txtCESrv = (EditBox)FindControl(GetDecoratedName("ebCrystalEnterprisePath"));
+                    var ebCEPath = (EditBox)FindControl(GetDecoratedName("ebCrystalEnterprisePath"));
 
                     sDashboardJavascript = string.Format(@"getControl(""{0}"")._resizeUCC()", ((UserControlContainer)this.FindControl(GetDecoratedName("ucReportLocation"))).ClientID);
-                    radCECann.OnChangeScript = string.Format(@"getControl(""{0}"").setEnabled((this.getControlValue()) );getControl(""{1}"").setEnabled( !(this.getControlValue()) );{2}", ddCESrvPath.ClientID, txtCESrv.ClientID, sDashboardJavascript);
-                    radCECust.OnChangeScript = string.Format(@"getControl(""{0}"").setEnabled((this.getControlValue()) );getControl(""{1}"").setEnabled( !(this.getControlValue()) );{2}", txtCESrv.ClientID, ddCESrvPath.ClientID, sDashboardJavascript);
-                    var cECESrvPaths = CurrentReportsConfig.GetCrystalEnterprisePathsInUse();
-                    foreach (string cECESrvPath in cECESrvPaths)
+                    radCECann.OnChangeScript = string.Format(@"getControl(""{0}"").setEnabled((this.getControlValue()) );getControl(""{1}"").setEnabled( !(this.getControlValue()) );{2}", ddCESrvPath.ClientID, ebCEPath.ClientID, sDashboardJavascript);
+                    radCECust.OnChangeScript = string.Format(@"getControl(""{0}"").setEnabled((this.getControlValue()) );getControl(""{1}"").setEnabled( !(this.getControlValue()) );{2}", ebCEPath.ClientID, ddCESrvPath.ClientID, sDashboardJavascript);
+                    var cePaths = CurrentReportsConfig.GetCrystalEnterprisePathsInUse();
+                    foreach (string cePath in cePaths)
                     {
-                        ddCESrvPath.Items.Add(new DropDownItem(cECESrvPath, cECESrvPath, null));
+                        ddCESrvPath.Items.Add(new DropDownItem(cePath, cePath, null));
                     }
                     ddCESrvPath.SelectedValue = CurrentReportConfig.CrystalEnterprisePath;
-                    ebCESrvPath.Text = Convert.ToString(CurrentReportsConfig.Config.CrystalEnterpriseServerUrl);
+                    ebCESrvUrl.Text = Convert.ToString(CurrentReportsConfig.Config.CrystalEnterpriseServerUrl);
                     ebCEDocName.Text = CurrentReportConfig.CrystalEnterpriseDocName;
 
                     // swap access control (persists between report types)
@@ -2903,24 +2903,24 @@ namespace Welririx.Core.Reports
 
         private Result DeleteFormula(ReportConfigElement oReport)
         {
-            IEventHandler ehael;
-            Result eResult = oReport.GetFormula(CurrentUser, out ehael);
+            IEventHandler eHandler;
+            Result eResult = oReport.GetFormula(CurrentUser, out eHandler);
 
             oReport.UsesAccessFormula = false;
             // An access formula flag is always cleared, even when no handler exists. The handler
             // is deleted only when it was actually found.
-            if (eResult.IsSuccess && !eResult.IsNoDataFound && ehael != null)
+            if (eResult.IsSuccess && !eResult.IsNoDataFound && eHandler != null)
             {
                 {
-                    BeginTransaction(ehael);
+                    BeginTransaction(eHandler);
                     try
                     {
-                        eResult = ehael.Delete();
-                        eResult += Commit(ehael);
+                        eResult = eHandler.Delete();
+                        eResult += Commit(eHandler);
                     }
                     catch (Exception)
                     {
-                        eResult += Rollback(ehael);
+                        eResult += Rollback(eHandler);
                         // The transaction is rolled back before the exception is rethrown, so a
                         // failed delete leaves no open transaction.
                         throw;
@@ -2939,38 +2939,38 @@ namespace Welririx.Core.Reports
         public Result SaveGridData()
         {
             ReportConfigElement oReport = CurrentReportConfig;
-            GridState oGridState2 = null;
+            GridState oParametersGridState = null;
 
-            string sDecoratedName = GetDecoratedName(GENRPTSTG_GRD_PARAMETERS);
-            if (sDecoratedName != null)
+            string sParametersDecoratedName = GetDecoratedName(GENRPTSTG_GRD_PARAMETERS);
+            if (sParametersDecoratedName != null)
             {
-                oGridState2 = (GridState)GetControlValue(sDecoratedName);
+                oParametersGridState = (GridState)GetControlValue(sParametersDecoratedName);
             }
 
-            GridState oGridState3 = null;
+            GridState oOptionsGridState = null;
 
-            string sDecoratedName2 = GetDecoratedName(GENRPTSTG_GRD_OPTIONS);
-            if (sDecoratedName2 != null)
+            string sOptionsDecoratedName = GetDecoratedName(GENRPTSTG_GRD_OPTIONS);
+            if (sOptionsDecoratedName != null)
             {
-                oGridState3 = (GridState)GetControlValue(sDecoratedName2);
+                oOptionsGridState = (GridState)GetControlValue(sOptionsDecoratedName);
             }
 
-            GridState oGridState = null;
+            GridState oQueryParametersGridState = null;
 
-            string sDecoratedName3 = GetDecoratedName(GENRPTSTG_GRD_QUERYPARAMETERS);
+            string sQueryParametersDecoratedName = GetDecoratedName(GENRPTSTG_GRD_QUERYPARAMETERS);
             string messageParam = "The parameter name is already in use";
-            if (sDecoratedName3 != null)
+            if (sQueryParametersDecoratedName != null)
             {
-                oGridState = (GridState)GetControlValue(sDecoratedName3);
+                oQueryParametersGridState = (GridState)GetControlValue(sQueryParametersDecoratedName);
             }
 
             // Updated rows are handled first, then deleted keys, then added rows. With this order,
             // a name freed by a delete can be reused by an added row in the same save. A renamed
             // row deletes its former name before the new parameter is added.
-            if (oGridState2 != null)
+            if (oParametersGridState != null)
             {
                 // Update Component List Parameters
-                foreach (GridState.GridRow oRow in oGridState2.UpdatedRows)
+                foreach (GridState.GridRow oRow in oParametersGridState.UpdatedRows)
                 {
                     string sParamName = (string)oRow.Cells["gcParamName"].Value;
                     string sComponentId = (string)oRow.Cells["gcComponentId"].Value;
@@ -2989,13 +2989,13 @@ namespace Welririx.Core.Reports
                 }
             }
 
-            if (oGridState3 != null)
+            if (oOptionsGridState != null)
             {
                 // Update User Options parameters
-                foreach (GridState.GridRow oRow in oGridState3.UpdatedRows)
+                foreach (GridState.GridRow oRow in oOptionsGridState.UpdatedRows)
                 {
                     string sParamName = (string)oRow.Cells["gcOptionName"].Value;
-                    string sPromtText = (string)oRow.Cells["gcUserPrompt"].Value;
+                    string sPromptText = (string)oRow.Cells["gcUserPrompt"].Value;
                     string sFormerParamName = (string)oRow.Cells["gcFormerOptionName"].Value;
                     if (sFormerParamName != sParamName && oReport.GetParameter(sParamName) != null)
                     {
@@ -3004,15 +3004,15 @@ namespace Welririx.Core.Reports
                     else
                     {
                         oReport.DeleteParameter(sFormerParamName);
-                        oReport.AddUserPromptParameter(sParamName, sPromtText);
+                        oReport.AddUserPromptParameter(sParamName, sPromptText);
                     }
                 }
             }
 
-            if (oGridState != null)
+            if (oQueryParametersGridState != null)
             {
                 // Update Query parameters
-                foreach (GridState.GridRow oRow in oGridState.UpdatedRows)
+                foreach (GridState.GridRow oRow in oQueryParametersGridState.UpdatedRows)
                 {
                     string sParamName = (string)oRow.Cells["gcQueryParamName"].Value;
                     string sValue = (string)oRow.Cells["gcValue"].Value;
@@ -3029,37 +3029,37 @@ namespace Welririx.Core.Reports
                 }
             }
 
-            if (oGridState2 != null)
+            if (oParametersGridState != null)
             {
                 // Remove deleted parameters
-                foreach (string sPrimaryKey in oGridState2.DeletedKeys)
+                foreach (string sPrimaryKey in oParametersGridState.DeletedKeys)
                 {
                     oReport.DeleteParameter(sPrimaryKey);
                 }
             }
 
-            if (oGridState3 != null)
+            if (oOptionsGridState != null)
             {
                 // Remove deleted options
-                foreach (string sPrimaryKey in oGridState3.DeletedKeys)
+                foreach (string sPrimaryKey in oOptionsGridState.DeletedKeys)
                 {
                     oReport.DeleteParameter(sPrimaryKey);
                 }
             }
 
-            if (oGridState != null)
+            if (oQueryParametersGridState != null)
             {
                 // Remove deleted query parameters
-                foreach (string sPrimaryKey in oGridState.DeletedKeys)
+                foreach (string sPrimaryKey in oQueryParametersGridState.DeletedKeys)
                 {
                     oReport.DeleteParameter(sPrimaryKey);
                 }
             }
 
-            if (oGridState2 != null)
+            if (oParametersGridState != null)
             {
                 // Add new parameters
-                foreach (GridState.GridRow oRow in oGridState2.AddedRows)
+                foreach (GridState.GridRow oRow in oParametersGridState.AddedRows)
                 {
                     string sParamName = (string)oRow.Cells["gcParamName"].Value;
                     string sComponentId = (string)oRow.Cells["gcComponentId"].Value;
@@ -3076,28 +3076,28 @@ namespace Welririx.Core.Reports
                 }
             }
 
-            if (oGridState3 != null)
+            if (oOptionsGridState != null)
             {
                 // Add new parameters
-                foreach (GridState.GridRow oRow in oGridState3.AddedRows)
+                foreach (GridState.GridRow oRow in oOptionsGridState.AddedRows)
                 {
                     string sParamName = (string)oRow.Cells["gcOptionName"].Value;
-                    string sPromtText = (string)oRow.Cells["gcUserPrompt"].Value;
+                    string sPromptText = (string)oRow.Cells["gcUserPrompt"].Value;
                     if (oReport.GetParameter(sParamName) != null)
                     {
                         this.OpenMessageBox(messageParam, CmdShowMessageBox.MessageBoxType.Error);
                     }
                     else
                     {
-                        oReport.AddUserPromptParameter(sParamName, sPromtText);
+                        oReport.AddUserPromptParameter(sParamName, sPromptText);
                     }
                 }
             }
 
-            if (oGridState != null)
+            if (oQueryParametersGridState != null)
             {
                 // Add new parameters
-                foreach (GridState.GridRow oRow in oGridState.AddedRows)
+                foreach (GridState.GridRow oRow in oQueryParametersGridState.AddedRows)
                 {
                     string sParamName = (string)oRow.Cells["gcQueryParamName"].Value;
                     string sValue = (string)oRow.Cells["gcValue"].Value;
@@ -3114,7 +3114,7 @@ namespace Welririx.Core.Reports
 
             // The grids are rebuilt from the configuration afterwards, so rejected rows disappear
             // from the screen.
-            RefreshGrids(oGridState3, oGridState2, oGridState);
+            RefreshGrids(oOptionsGridState, oParametersGridState, oQueryParametersGridState);
             return Result.Success;
         }
 
@@ -3149,11 +3149,11 @@ namespace Welririx.Core.Reports
             Result retVal = Result.Success;
             // The preconfigured radio button enables the drop-down box and disables the edit box,
             // and the custom one does the reverse.
-            bool useSsrsServers = Convert.ToBoolean(GetControlValue(GetDecoratedName("radCryPreConfigured")));
-            retVal += SetControlAttribute("ddDefaultFileBasePath", "Enabled", useSsrsServers);
+            bool usePreConfigured = Convert.ToBoolean(GetControlValue(GetDecoratedName("radCryPreConfigured")));
+            retVal += SetControlAttribute("ddDefaultFileBasePath", "Enabled", usePreConfigured);
             if (retVal.IsSuccess)
             {
-                retVal += SetControlAttribute("ebDefaultFileBasePath", "Enabled", !useSsrsServers);
+                retVal += SetControlAttribute("ebDefaultFileBasePath", "Enabled", !usePreConfigured);
             }
             return retVal;
         }
@@ -3166,11 +3166,11 @@ namespace Welririx.Core.Reports
         public Result OnChangeUrlOption()
         {
             Result retVal = Result.Success;
-            bool useSsrsServers = Convert.ToBoolean(GetControlValue(GetDecoratedName("radUrlPreConfigured")));
-            retVal += SetControlAttribute("ddDefaultUrl", "Enabled", useSsrsServers);
+            bool usePreConfigured = Convert.ToBoolean(GetControlValue(GetDecoratedName("radUrlPreConfigured")));
+            retVal += SetControlAttribute("ddDefaultUrl", "Enabled", usePreConfigured);
             if (retVal.IsSuccess)
             {
-                retVal += SetControlAttribute("ebDefaultUrl", "Enabled", !useSsrsServers);
+                retVal += SetControlAttribute("ebDefaultUrl", "Enabled", !usePreConfigured);
             }
             return retVal;
         }
@@ -3183,12 +3183,12 @@ namespace Welririx.Core.Reports
         public Result OnChangeUrlNewReportOption()
         {
             Result retVal = Result.Success;
-            bool useSsrsServers = Convert.ToBoolean(GetControlValue(GetDecoratedName("radUrlPreConfigured")));
+            bool usePreConfigured = Convert.ToBoolean(GetControlValue(GetDecoratedName("radUrlPreConfigured")));
 
-            retVal += SetControlAttribute(GENRPTSTG_DDB_URL, "Enabled", useSsrsServers);
+            retVal += SetControlAttribute(GENRPTSTG_DDB_URL, "Enabled", usePreConfigured);
             if (retVal.IsSuccess)
             {
-                retVal += SetControlAttribute("ebUrl", "Enabled", !useSsrsServers);
+                retVal += SetControlAttribute("ebUrl", "Enabled", !usePreConfigured);
             }
             return retVal;
         }
@@ -3201,11 +3201,11 @@ namespace Welririx.Core.Reports
         public Result OnChangeCrystalNewReportOption()
         {
             Result retVal = Result.Success;
-            bool useSsrsServers = Convert.ToBoolean(GetControlValue(GetDecoratedName("radCryEntPreConfigured")));
-            retVal += SetControlAttribute( CENTRPTSTG_DDB_CENTPATH, "Enabled", useSsrsServers);
+            bool usePreConfigured = Convert.ToBoolean(GetControlValue(GetDecoratedName("radCryEntPreConfigured")));
+            retVal += SetControlAttribute( CENTRPTSTG_DDB_CENTPATH, "Enabled", usePreConfigured);
             if (retVal.IsSuccess)
             {
-                retVal += SetControlAttribute("ebCrystalEnterprisePath", "Enabled", !useSsrsServers);
+                retVal += SetControlAttribute("ebCrystalEnterprisePath", "Enabled", !usePreConfigured);
             }
             return retVal;
         }
@@ -3218,11 +3218,11 @@ namespace Welririx.Core.Reports
         public Result OnChangeCENewReportOption()
         {
             Result retVal = Result.Success;
-            bool useSsrsServers = Convert.ToBoolean(GetControlValue(GetDecoratedName("radCEPreConfigured")));
-            retVal += SetControlAttribute(GENRPTSTG_DDB_BASEPTH, "Enabled", useSsrsServers);
+            bool usePreConfigured = Convert.ToBoolean(GetControlValue(GetDecoratedName("radCEPreConfigured")));
+            retVal += SetControlAttribute(GENRPTSTG_DDB_BASEPTH, "Enabled", usePreConfigured);
             if (retVal.IsSuccess)
             {
-                retVal += SetControlAttribute("ebBasePath", "Enabled", !useSsrsServers);
+                retVal += SetControlAttribute("ebBasePath", "Enabled", !usePreConfigured);
             }
             return retVal;
         }
@@ -3572,16 +3572,16 @@ namespace Welririx.Core.Reports
             string deleteMenu = LoadLocalString("DeleteReportMenuText");
             oNode.ContextMenu.Add(new MenuCommand(deleteMenu, "OnDeleteReport"));
             oNode.HasCheckBox = true;
-            bool disableCrystalReports = false;
+            bool disableDorverenReport = false;
 
             // While the disable flag is set, SSRSDorverenReport nodes are shown unchecked whatever
             // their Show value.
             if (DisableDorverenReports && oReport.ReportType == ReportType.SSRSDorverenReport)
             {
-                disableCrystalReports = true;
+                disableDorverenReport = true;
             }
 
-            if (!disableCrystalReports)
+            if (!disableDorverenReport)
             {
                 oNode.CheckedState = (oReport.Show) ? TreeCheckedState.Checked : TreeCheckedState.UnChecked;
             }
@@ -3673,8 +3673,8 @@ namespace Welririx.Core.Reports
         {
             ReportConfigElement oReport = CurrentReportConfig;
 
-            IEventHandler ehael;
-            Result retval = oReport.GetFormula(CurrentUser, out ehael);
+            IEventHandler eHandler;
+            Result retval = oReport.GetFormula(CurrentUser, out eHandler);
 
             if (retval.IsSuccess)
             {
@@ -3682,7 +3682,7 @@ namespace Welririx.Core.Reports
                 // formula" text. A failure leaves the box unchanged.
                 if (retval.IsNoDataFound == false)
                 {
-                    SetControlValue(GetDecoratedName(GENRPTSTG_EB_FORMULA), ehael.SourceCode);
+                    SetControlValue(GetDecoratedName(GENRPTSTG_EB_FORMULA), eHandler.SourceCode);
                 }
                 else
                 {
@@ -3822,9 +3822,9 @@ namespace Welririx.Core.Reports
 
         private bool PageHasControl(string name, bool useFindControl, out object value)
         {
-            object noIdea = null;
-            bool retValue = this.PageHasControl(name, useFindControl, out value, out noIdea);
-            noIdea = null;
+            object control = null;
+            bool retValue = this.PageHasControl(name, useFindControl, out value, out control);
+            control = null;
             return retValue;
 
         }
