@@ -251,8 +251,6 @@ namespace Welririx.UI.Web
         public T GetControlValue<T>(string id) { return Cast<T>(GetControlValue(id)); }
         public object GetControlValueContaining(string partialId) { var o = FindContaining(partialId); return o == null ? null : o.Value; }
         public T GetControlValueContaining<T>(string partialId) { return Cast<T>(GetControlValueContaining(partialId)); }
-        public object GetControlValContaining(string partialId) { return GetControlValueContaining(partialId); }
-        public T GetControlValContaining<T>(string partialId) { return GetControlValueContaining<T>(partialId); }
 
         private static Result SetValue(IValueControl control, string name, object value)
         {

@@ -167,7 +167,7 @@ namespace Welririx.UI.Web.Controls
         }
     }
 
-    public enum TreeCheckedState { Unchecked, UnChecked = Unchecked, Checked, Unknown }
+    public enum TreeCheckedState { Unchecked, Checked, Unknown }
 
     public class TreeNodeWeb
     {
@@ -181,7 +181,6 @@ namespace Welririx.UI.Web.Controls
         }
 
         public string ID { get; set; }
-        public string NodeId { get { return ID; } }
         public string DisplayText { get; set; }
         public string IconUrl { get; set; }
         public bool HasCheckBox { get; set; }

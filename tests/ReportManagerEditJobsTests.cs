@@ -88,7 +88,7 @@ namespace Welririx.Reports.Tests
             {
                 string sOut = oSite.Run(Open + "rule OnDisableAllSSRSReports\ntree Reports.GeneralReports\nrule OnExpandChildren\nrule DefaultSaveRule");
                 sOut = sOut.Substring(sOut.IndexOf("CmdTreeDeleteNode tree Opts\ncommand CmdTreeDeleteNode tree Reports\ncommand CmdAddRootTreeNode tree [Opts"));
-                Assert.Contains("[Reports.GeneralReports#1 \"Employee List\" UnChecked", sOut);
+                Assert.Contains("[Reports.GeneralReports#1 \"Employee List\" Unchecked", sOut);
                 Assert.Contains("[Reports.GeneralReports#2 \"Absence Summary\" Checked", sOut);
                 string sSaved = File.ReadAllText(oSite.SavedFile);
                 Assert.Contains("type=\"SSRSDorverenReport\" displayText=\"Employee List\" listOrder=\"1\"", sSaved);

@@ -1363,7 +1363,7 @@ namespace Welririx.Core.Reports
                 if (report.ReportType == ReportType.SSRSDorverenReport)
                 {
                     report.Show = false;
-                    item.State = TreeCheckedState.UnChecked;
+                    item.State = TreeCheckedState.Unchecked;
                 }
             }
            
@@ -1398,7 +1398,7 @@ namespace Welririx.Core.Reports
 
             leafNode.MightHaveChildren = false;
             leafNode.HasCheckBox = true;
-            leafNode.CheckedState = isChecked ? TreeCheckedState.Checked : TreeCheckedState.UnChecked;
+            leafNode.CheckedState = isChecked ? TreeCheckedState.Checked : TreeCheckedState.Unchecked;
             string deleteMenu = LoadLocalString("DeleteReportMenuText");
             leafNode.ContextMenu.Add(new MenuCommand(deleteMenu, "OnDeleteReport"));
             return leafNode;
@@ -1853,9 +1853,9 @@ namespace Welririx.Core.Reports
 
             Page.AddCommand(new CmdAddRootTreeNode("tree", rootNode));
 
-            AddWelririxReportsNode(rootNode.NodeId);
-            AddGeneralReportsNode(rootNode.NodeId);
-            AddDashboardReportsNode(rootNode.NodeId);
+            AddWelririxReportsNode(rootNode.ID);
+            AddGeneralReportsNode(rootNode.ID);
+            AddDashboardReportsNode(rootNode.ID);
         }
 
         private void AddWelririxReportsNode(string parentNodeId)
@@ -2129,7 +2129,7 @@ namespace Welririx.Core.Reports
         private Result EnableSSRSRemoteErrors(bool enable)
         {
             Result retval = Result.Success;
-            string ssrsReportWebServiceUrl = GetControlValContaining<string>("ebSSRSReportWebServiceUrl");
+            string ssrsReportWebServiceUrl = GetControlValueContaining<string>("ebSSRSReportWebServiceUrl");
 
             // if url has not been entered, nothing to do...
             if (!string.IsNullOrWhiteSpace(ssrsReportWebServiceUrl))
@@ -3248,7 +3248,7 @@ namespace Welririx.Core.Reports
 
             foreach (string id in state.UncheckedNodeIds)
             {
-                ReportHierarchyService.UpdateLeadNodesVisibility(id, TreeCheckedState.UnChecked);
+                ReportHierarchyService.UpdateLeadNodesVisibility(id, TreeCheckedState.Unchecked);
             }
 
             // Only the editor currently shown is collected. Its controls are the only ones present
@@ -3583,11 +3583,11 @@ namespace Welririx.Core.Reports
 
             if (!disableDorverenReport)
             {
-                oNode.CheckedState = (oReport.Show) ? TreeCheckedState.Checked : TreeCheckedState.UnChecked;
+                oNode.CheckedState = (oReport.Show) ? TreeCheckedState.Checked : TreeCheckedState.Unchecked;
             }
             else
             {
-                oNode.CheckedState = TreeCheckedState.UnChecked;
+                oNode.CheckedState = TreeCheckedState.Unchecked;
             }
             
             if (oReport.ReportType != ReportType.SSRSDorverenReport)
@@ -3864,7 +3864,7 @@ namespace Welririx.Core.Reports
             {
                 // The drop-down box value is expected to be an extended value; its display value
                 // is returned.
-                sValue = Convert.ToString(((DropDownExtendedValue)GetControlValContaining(controlName)).DisplayValue);
+                sValue = Convert.ToString(((DropDownExtendedValue)GetControlValueContaining(controlName)).DisplayValue);
             }
             return sValue;
         }
