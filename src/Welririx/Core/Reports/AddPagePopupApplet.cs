@@ -315,7 +315,7 @@ namespace Welririx.Core.Reports
 			string sNodeID = Guid.NewGuid().ToString();
 
 			// create applet tree node 
-			TreeNodeWeb oAppletNode = new TreeNodeWeb( (string)sNodeID, sTitle);
+			TreeNodeWeb oAppletNode = new TreeNodeWeb( sNodeID, sTitle);
 			oAppletNode.IconUrl = "none";
 			oAppletNode.IsInitiallyExpanded = false;
 

@@ -166,8 +166,7 @@ namespace Welririx.Core.Reports
 
         private string GetWWWRootPath()
         {
-            string wwwroot = HttpContext.Current.Server.MapPath("~");
-            return wwwroot;
+            return HttpContext.Current.Server.MapPath("~");
         }
 
         private bool IsWithinWWWRoot(string path)

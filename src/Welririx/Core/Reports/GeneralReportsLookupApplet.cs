@@ -336,7 +336,7 @@ namespace Welririx.Core.Reports
                     }
                     else
                     {
-                        oResult += new Result(this, 0, ResultSeverity.Error, "Grid control CorrespondanceProcessSetup is Null in PopulateGeneralReportsLookupGrid().");
+                        oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Grid control CorrespondanceProcessSetup is Null in PopulateGeneralReportsLookupGrid().");
                     }
                 }
             }

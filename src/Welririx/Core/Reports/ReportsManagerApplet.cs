@@ -385,7 +385,6 @@ namespace Welririx.Core.Reports
 
         protected override Result InitialLoad(string s)
         {
-            var swapPageId = CurrentSwapPage;
             return Result.Success;
         }
 
@@ -406,7 +405,6 @@ namespace Welririx.Core.Reports
         public Result OnTreeSelect()
         {
             Result retval = Result.Success;
-            String actionId = VContext.SourceID;
 
             CollectData();
 
@@ -838,7 +836,7 @@ namespace Welririx.Core.Reports
                 // The argument array is wrapped once more so the popup receives the inner array as
                 // a single argument.
                 object[] parms = new object[] { attInfo, attColl, 0, true };
-                object[] args = new object[] { parms as object };
+                object[] args = new object[] { parms };
                 result = CallChildApplet(popupAppletMoniker, new EventDelegate(CatalogPopupClosed), args);    
             }
             return result;
@@ -870,7 +868,7 @@ namespace Welririx.Core.Reports
                     };
 
                 object[] parms = new object[] { attInfo, attColl, 0, true };
-                object[] args = new object[] { parms as object };
+                object[] args = new object[] { parms };
                 result = CallChildApplet(popupAppletMoniker, new EventDelegate(AttachmentPopupClosed), args);    
             }
             return result;
@@ -1268,7 +1266,7 @@ namespace Welririx.Core.Reports
                         while (!family.HasExpanded)
                         {
                             family.IsInitiallyExpanded = true;
-                            family = family.Parent as ReportHierarchyItem;
+                            family = family.Parent;
                         }
                         
                         // The expansion starts from the first already-rendered ancestor, so nodes
@@ -2565,7 +2563,7 @@ namespace Welririx.Core.Reports
                     // container.
                     chkDefaultUrl.OnChangeScript = string.Format(@"getControl(""{0}"").setVisible( !(this.getControlValue()) );getControl(""{1}"").setVisible( !(this.getControlValue()) );getControl(""{2}"").setVisible( !(this.getControlValue()) );getControl(""{3}"").setVisible( !(this.getControlValue()) );{4}", ddUrl.ClientID, ebUrl.ClientID, radCustomUrl.ClientID, radPreConfiguredUrl.ClientID, sDashboardJavascript);
                     string dfltText = LoadLocalString("DefaultUrlText");
-                    chkDefaultUrl.Text = string.Format(dfltText, Convert.ToString(CurrentReportsConfig.Config.DefaultBaseUrl));
+                    chkDefaultUrl.Text = string.Format(dfltText, CurrentReportsConfig.Config.DefaultBaseUrl);
                     radPreConfiguredUrl.OnChangeScript = string.Format(@"getControl(""{0}"").setEnabled((this.getControlValue()) );getControl(""{1}"").setEnabled( !(this.getControlValue()) );{2}", ddUrl.ClientID, ebUrl.ClientID, sDashboardJavascript);
                     radCustomUrl.OnChangeScript = string.Format(@"getControl(""{0}"").setEnabled((this.getControlValue()) );getControl(""{1}"").setEnabled( !(this.getControlValue()) );{2}", ebUrl.ClientID, ddUrl.ClientID, sDashboardJavascript);
 
@@ -2656,7 +2654,7 @@ namespace Welririx.Core.Reports
                     // stored base path before the controls are filled.
                     if (CurrentReportConfig.UsesDefaultPath)
                     {
-                        CurrentReportConfig.FileBasePath = Convert.ToString(CurrentReportsConfig.Config.DefaultBaseFilePath);
+                        CurrentReportConfig.FileBasePath = CurrentReportsConfig.Config.DefaultBaseFilePath;
                     }
 
                     // A missing base path falls back to the first base path in use. When no report
@@ -2706,7 +2704,7 @@ namespace Welririx.Core.Reports
                     radCustCryBasePath.OnChangeScript = string.Format(@"getControl(""{0}"").setEnabled((this.getControlValue()) );getControl(""{1}"").setEnabled( !(this.getControlValue()) );{2}", ebCryBasePath.ClientID, ddDefaultBasePath.ClientID, sDashboardJavascript);
                     
                     string sDfltCryText = LoadLocalString("DefaultPathText");
-                    string sDfltCryLabel = string.Format(sDfltCryText, Convert.ToString(CurrentReportsConfig.Config.DefaultBaseFilePath));
+                    string sDfltCryLabel = string.Format(sDfltCryText, CurrentReportsConfig.Config.DefaultBaseFilePath);
                     // The trailing colon of the localized label is removed because the text is
                     // used as a check box caption.
                     chkDefaultBasePath.Text = sDfltCryLabel.Trim().TrimEnd(':');
@@ -2785,7 +2783,7 @@ namespace Welririx.Core.Reports
                         ddCESrvPath.Items.Add(new DropDownItem(cePath, cePath, null));
                     }
                     ddCESrvPath.SelectedValue = CurrentReportConfig.CrystalEnterprisePath;
-                    ebCESrvUrl.Text = Convert.ToString(CurrentReportsConfig.Config.CrystalEnterpriseServerUrl);
+                    ebCESrvUrl.Text = CurrentReportsConfig.Config.CrystalEnterpriseServerUrl;
                     ebCEDocName.Text = CurrentReportConfig.CrystalEnterpriseDocName;
 
                     // swap access control (persists between report types)
@@ -3520,7 +3518,7 @@ namespace Welririx.Core.Reports
                     if (oReport.UsesDefaultPath)
                     {
                         oReport.FileBasePath = CurrentReportsConfig.Config.DefaultBaseFilePath;
-                        SetControlValue(GetDecoratedName(GENRPTSTG_DDB_BASEPTH), Convert.ToString(oReport.FileBasePath));
+                        SetControlValue(GetDecoratedName(GENRPTSTG_DDB_BASEPTH), oReport.FileBasePath);
                     }
                     else if (Convert.ToBoolean(GetControlValue(GetDecoratedName("radCEPreConfigured"))))
                     {
@@ -3811,7 +3809,6 @@ namespace Welririx.Core.Reports
 
             retValue = this.PageHasControl(name, out tempValue);
 
-            tempValue = null;
             return retValue;
         }
 
@@ -3824,7 +3821,6 @@ namespace Welririx.Core.Reports
         {
             object control = null;
             bool retValue = this.PageHasControl(name, useFindControl, out value, out control);
-            control = null;
             return retValue;
 
         }
@@ -3864,7 +3860,7 @@ namespace Welririx.Core.Reports
             {
                 // The drop-down box value is expected to be an extended value; its display value
                 // is returned.
-                sValue = Convert.ToString(((DropDownExtendedValue)GetControlValueContaining(controlName)).DisplayValue);
+                sValue = ((DropDownExtendedValue)GetControlValueContaining(controlName)).DisplayValue;
             }
             return sValue;
         }

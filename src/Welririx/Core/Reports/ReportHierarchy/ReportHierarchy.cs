@@ -255,7 +255,7 @@ namespace Welririx.Core.Reports.ReportHierarchy {
 								}
 								// Each skipped page is written as "applet:page" on its own line,
 								// so the log entry lists every page in one message.
-								Welririx.Core.AppRuntime.ServerApplication.LogEntry("Reports", new Result(System.Convert.ToInt64(-1), ResultSeverity.Error, ("The following pages could not be loaded because the pages cannot be mapped to a product family structure." + ("\r\n\r\n" + sb.ToString()))));
+								Welririx.Core.AppRuntime.ServerApplication.LogEntry("Reports", new Result(-1, ResultSeverity.Error, ("The following pages could not be loaded because the pages cannot be mapped to a product family structure." + ("\r\n\r\n" + sb.ToString()))));
 						}
 						root.Items.Add(welririxReports);
 						items.Add(welririxReports);
