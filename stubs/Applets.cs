@@ -330,9 +330,8 @@ namespace Welririx.UI.Web
         public Result CloseModalView(params object[] values) { return Close(values); }
     }
 
-    /// <summary>STAND-IN for a platform applet that the Report Manager opens as a modal child
-    /// (GAPS (d)): it waits for the host's "return" and gives the caller what its close handler
-    /// reads.</summary>
+    /// <summary>STAND-IN for a platform applet that the Report Manager opens as a modal child: it
+    /// waits for the host's "return" and gives the caller what its close handler reads.</summary>
     public class PlatformChildApplet : ChildVisualApplet
     {
         private readonly string m_sMoniker;

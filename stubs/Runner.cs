@@ -1,6 +1,6 @@
 // STAND-IN for the host program's part (the platform that runs applets in the browser): runs
-// inside the ASP.NET application domain over src/ and plays the user's typed commands
-// (DESIGN.md, "The start") against the open applets, returning what they sent back.
+// inside the ASP.NET application domain over src/ and plays the user's typed commands against the
+// open applets, returning what they sent back.
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -4,8 +4,8 @@ using Xunit;
 
 namespace Welririx.Reports.Tests
 {
-    /// <summary>Jobs P1–P3, F1–F3 and G1–G4 (JOBS.md): the page picker, the file browser and the
-    /// General reports lookup, driven as the host drives them.</summary>
+    /// <summary>The jobs of the page picker, the file browser and the General reports lookup,
+    /// driven as the host drives them.</summary>
     public class DialogJobsTests
     {
         private const string Picker = "open Welririx.Core.Reports.AddPagePopupApplet\n";

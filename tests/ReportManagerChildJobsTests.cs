@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Welririx.Reports.Tests
 {
-    /// <summary>Report Manager jobs R17–R23: a rule opens a child applet (the platform's stand-in,
+    /// <summary>Report Manager jobs in which a rule opens a child applet (the platform's stand-in,
     /// or the file system browser), the host closes it, and the close handler brings the values
     /// back into the report being edited and the saved configuration.</summary>
     public class ReportManagerChildJobsTests
@@ -25,7 +25,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R17_AccessFormulaIsEditedInTheCodeEditorAndDeleted()
+        public void AccessFormulaIsEditedInTheCodeEditorAndDeleted()
         {
             using (var oSite = new HostedSite())
             {
@@ -45,7 +45,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R17_DeletingAReportOrAPageDeletesItsFormulas()
+        public void DeletingAReportOrAPageDeletesItsFormulas()
         {
             using (var oSite = new HostedSite())
             {
@@ -59,7 +59,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R17_AReportAddedUnderADeletedReportsIdKeepsItsFormula()
+        public void AReportAddedUnderADeletedReportsIdKeepsItsFormula()
         {
             using (var oSite = new HostedSite())
             {
@@ -73,7 +73,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R17_ASignatureMismatchUpdatesTheEvent()
+        public void ASignatureMismatchUpdatesTheEvent()
         {
             string sContent = File.ReadAllText(Path.Combine(HostedSite.Root, "stubs/Data/ContentConfig.xml"));
             string sContentFile = Path.GetTempFileName();
@@ -95,7 +95,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R18_RequiredComponentListIdComesFromTheBindEditorAndIsCleared()
+        public void RequiredComponentListIdComesFromTheBindEditorAndIsCleared()
         {
             using (var oSite = new HostedSite())
             {
@@ -114,7 +114,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R19_KeywordTemplateAndXsltFilesComeFromTheFileSearch()
+        public void KeywordTemplateAndXsltFilesComeFromTheFileSearch()
         {
             using (var oSite = new HostedSite())
             {
@@ -136,7 +136,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R19_AFileOfTheWrongTypeIsNotTaken()
+        public void AFileOfTheWrongTypeIsNotTaken()
         {
             using (var oSite = new HostedSite())
             {
@@ -149,7 +149,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R20_FileSystemReportFileIsChosenInTheFileBrowser()
+        public void FileSystemReportFileIsChosenInTheFileBrowser()
         {
             using (var oSite = new HostedSite())
             {
@@ -162,7 +162,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R21_AttachmentReportStoresTheChosenAttachment()
+        public void AttachmentReportStoresTheChosenAttachment()
         {
             using (var oSite = new HostedSite())
             {
@@ -184,7 +184,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R22_CorrespondenceSetupNameIsShownAndSaved()
+        public void CorrespondenceSetupNameIsShownAndSaved()
         {
             using (var oSite = new HostedSite())
             {
@@ -198,7 +198,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R22_ACancelledNewSetupLeavesTheBoxAlone()
+        public void ACancelledNewSetupLeavesTheBoxAlone()
         {
             using (var oSite = new HostedSite())
             {
@@ -210,7 +210,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R23_BusinessObjectComponentIsChosenAndSaved()
+        public void BusinessObjectComponentIsChosenAndSaved()
         {
             using (var oSite = new HostedSite())
             {

@@ -3,14 +3,15 @@ using Xunit;
 
 namespace Welririx.Reports.Tests
 {
-    /// <summary>Report Manager jobs R10–R16 and R24–R26 (JOBS.md), through the host runner.</summary>
+    /// <summary>Report Manager jobs on pages, shown reports, saving, parameters and the SSRS
+    /// server, through the host runner.</summary>
     public class ReportManagerEditJobsTests
     {
         private const string Open = "open Welririx.Core.Reports.ReportsManagerApplet\n";
         private const string Details = "\"Reports.WelririxReports.Human Resources.Employees.Employee Details";
 
         [Fact]
-        public void R10_AddPage()
+        public void AddPage()
         {
             using (var oSite = new HostedSite())
             {
@@ -25,7 +26,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R10_AddPageThatExistsShowsPageExist()
+        public void AddPageThatExistsShowsPageExist()
         {
             using (var oSite = new HostedSite())
             {
@@ -36,13 +37,13 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R11_DeletePage()
+        public void DeletePage()
         {
             using (var oSite = new HostedSite())
             {
                 string sOut = oSite.Run(Open + "tree " + Details + "#4\"\nrule OnTreeSelect\nrule OnPopupFormula\nreturn \"return true;\"\n"
                     + "tree " + Details + "\"\nrule OnDeletePage\nanswer yes\nrule DefaultSaveRule");
-                // the group nodes offer no Delete Page (GAPS (e) 18)
+                // the group nodes offer no Delete Page
                 Assert.Contains("[Reports.GeneralReports \"General Reports\" menu=OnAddReport]", sOut);
                 Assert.Contains("messagebox YesNo \"Delete Page\" \"Delete the page \"Employee Details\" and all its reports?\"", sOut);
                 sOut = sOut.Substring(sOut.IndexOf("Delete Page"));
@@ -68,7 +69,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R12_ShowOrHideReports()
+        public void ShowOrHideReports()
         {
             using (var oSite = new HostedSite())
             {
@@ -82,7 +83,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R13_HideAllSSRSDorverenReports()
+        public void HideAllSSRSDorverenReports()
         {
             using (var oSite = new HostedSite())
             {
@@ -97,7 +98,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R14_Save()
+        public void SaveWritesTheConfiguration()
         {
             using (var oSite = new HostedSite("UserName=jane"))
             {
@@ -112,7 +113,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R15_Cancel()
+        public void CancelClosesWithoutSaving()
         {
             using (var oSite = new HostedSite())
             {
@@ -126,7 +127,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R16_EditReportParameters()
+        public void EditReportParameters()
         {
             using (var oSite = new HostedSite())
             {
@@ -143,7 +144,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R16_NameInUseAndDashboardList()
+        public void NameInUseAndDashboardList()
         {
             using (var oSite = new HostedSite())
             {
@@ -165,7 +166,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R24_OpenSSRSReportManagerAndBuilder()
+        public void OpenSSRSReportManagerAndBuilder()
         {
             using (var oSite = new HostedSite())
             {
@@ -176,7 +177,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R25_SSRSRemoteErrors()
+        public void SSRSRemoteErrors()
         {
             using (var oSite = new HostedSite())
             {
@@ -187,7 +188,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R25_FailingServerAndNoUrl()
+        public void FailingServerAndNoUrl()
         {
             using (var oSite = new HostedSite())
             {
@@ -200,7 +201,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R26_OptionToggles()
+        public void OptionToggles()
         {
             using (var oSite = new HostedSite())
             {
@@ -228,7 +229,7 @@ namespace Welririx.Reports.Tests
         {
             using (var oSite = new HostedSite())
             {
-                // the tree's action node moves before the answer (GAPS (e) 17)
+                // the tree's action node moves before the answer
                 string sOut = oSite.Run(Open + "tree Reports.GeneralReports#2\nrule OnDeleteReport\ntree Reports.GeneralReports#3\nanswer yes\nrule DefaultSaveRule");
                 Assert.Contains("CmdTreeDeleteNode tree Reports.GeneralReports#2", sOut);
                 string sSaved = File.ReadAllText(oSite.SavedFile);

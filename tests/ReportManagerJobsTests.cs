@@ -6,8 +6,8 @@ using Xunit;
 namespace Welririx.Reports.Tests
 {
     /// <summary>
-    /// Report Manager jobs R1–R9 (JOBS.md) typed into the host runner, on the seed configuration
-    /// unless a test writes its own.
+    /// Report Manager jobs on the tree, the options and the report editor typed into the host
+    /// runner, on the seed configuration unless a test writes its own.
     /// </summary>
     public class ReportManagerJobsTests
     {
@@ -40,7 +40,7 @@ namespace Welririx.Reports.Tests
         private static int Count(string text, string part) { return text.Split(new[] { part }, StringSplitOptions.None).Length - 1; }
 
         [Fact]
-        public void R1_OpensWithTheTreeRootsAndTheSsrsMenuItems()
+        public void OpensWithTheTreeRootsAndTheSsrsMenuItems()
         {
             using (var oSite = new HostedSite())
                 Has(oSite.Run(Open + "show actionButton"), "view " + Views + "ReportsConfigEditor.aspx", "title \"Report Manager\"",
@@ -55,7 +55,7 @@ namespace Welririx.Reports.Tests
         [InlineData("IsReportAuthor=false", "")]
         [InlineData("IsReportAuthor=true", "ssrsReportManagerUrl=\"http://localhost/Reports\"")]
         [InlineData("IsReportAuthor=true", "ssrsReportWebServiceUrl=\"http://localhost/ReportServer\"")]
-        public void R1_RemovesTheSsrsMenuItemsUnlessAReportAuthorHasBothUrls(string setting, string urlToDrop)
+        public void RemovesTheSsrsMenuItemsUnlessAReportAuthorHasBothUrls(string setting, string urlToDrop)
         {
             using (var oSite = new HostedSite(setting))
             {
@@ -67,7 +67,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R1_LogsPagesWithNoFamilyAndLeavesThemOut()
+        public void LogsPagesWithNoFamilyAndLeavesThemOut()
         {
             using (var oSite = new HostedSite())
             {
@@ -80,7 +80,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R2_ExpandingANodeAddsItsChildrenOnce()
+        public void ExpandingANodeAddsItsChildrenOnce()
         {
             using (var oSite = new HostedSite())
             {
@@ -96,7 +96,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R3_SelectingANodeShowsItsEditor()
+        public void SelectingANodeShowsItsEditor()
         {
             using (var oSite = new HostedSite())
             {
@@ -110,7 +110,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R4_EditsTheGlobalOptions()
+        public void EditsTheGlobalOptions()
         {
             using (var oSite = new HostedSite())
             {
@@ -131,7 +131,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R4_AMissingExportFolderIsAValidationResultThatKeepsTheTreeChanges()
+        public void AMissingExportFolderIsAValidationResultThatKeepsTheTreeChanges()
         {
             using (var oSite = new HostedSite())
             {
@@ -146,7 +146,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R5_EachReportTypeShowsItsViewsWithTheStoredValues()
+        public void EachReportTypeShowsItsViewsWithTheStoredValues()
         {
             var aCases = new[]
             {
@@ -178,7 +178,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R6_ChangingAReportsTypeShowsTheNewViewsAndKeepsItsValues()
+        public void ChangingAReportsTypeShowsTheNewViewsAndKeepsItsValues()
         {
             using (var oSite = new HostedSite())
             {
@@ -197,7 +197,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R7_ReorderingAPagesReportsWritesTheirListOrder()
+        public void ReorderingAPagesReportsWritesTheirListOrder()
         {
             using (var oSite = new HostedSite())
             {
@@ -209,7 +209,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R8_AddsAVisibleNewReportAndSelectsIt()
+        public void AddsAVisibleNewReportAndSelectsIt()
         {
             using (var oSite = new HostedSite())
             {
@@ -227,7 +227,7 @@ namespace Welririx.Reports.Tests
         }
 
         [Fact]
-        public void R9_DeletesAReportWithItsFilesAndFormulaAndTheEmptyPageAndFamily()
+        public void DeletesAReportWithItsFilesAndFormulaAndTheEmptyPageAndFamily()
         {
             string sName = "rmtest" + Guid.NewGuid().ToString("N");
             string sCore = Path.Combine(HostedSite.Root, "src/Core");
